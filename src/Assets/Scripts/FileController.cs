@@ -1,0 +1,44 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class FileController : MonoBehaviour {
+
+	public static bool Save<T>( string prefKey , T serializableObject)
+
+	{
+
+		MemoryStream memoryStream = new MemoryStream();
+
+		BinaryFormatter binaryFormatter = new BinaryFormatter();
+
+		binaryFormatter.Serialize(memoryStream, serializableObject);
+
+		string base64String = Convert.ToBase64String(memoryStream.ToArray());
+
+		try{
+			PlayerPrefs.SetString(prefKey, base64String);
+
+		}catch(PlayerPrefsException){
+			return false;
+		}
+		return true;
+
+	}
+
+	public static T Load<T>( string prefKey )
+
+	{
+		if(PlayerPrefs.HasKey(prefKey)==false) return default(T);
+		BinaryFormatter binaryFormatter = new BinaryFormatter();
+
+		string _serialized = PlayerPrefs.GetString(prefKey);
+
+		MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(_serialized));
+
+		T memoryStreamObj = (T)binaryFormatter.Deserialize(memoryStream);
+		return memoryStreamObj;
+	}
+}
