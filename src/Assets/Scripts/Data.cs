@@ -1214,7 +1214,7 @@ public class Data : MonoBehaviour {
 	}
 
 	
-	public static void PlayEffectAtt(EFF_MOVE move,int userID,Vector3 pos,float rotf, float sclf,Transform tr1,Transform tr2){
+	public static void PlayEffectAtt(EFF_MOVE move,int userID,Vector3 pos,float rotf, float sclf,Transform tr1,Transform tr2 = null){
 		Vector3 rot = new Vector3(0f,0f,rotf);
 		Vector3 scl = new Vector3(sclf,sclf,sclf);
 

@@ -1,0 +1,128 @@
+//game state (PlayerController reads no input at 4 and above)
+public enum STATE {
+	FIELD = 0,
+	INIT = FIELD,		//the world map (PlayerController's name for FIELD)
+	BATTLE_START = 1,
+	BATTLE = 2,
+	EVENT_1 = 3,
+	MENU_1 = 4,
+	PAUSE = 5,
+}
+
+//how an effect moves (a negative value is a row of effect_table)
+public enum EFF_MOVE {
+	NONE = 0,
+	//moving shots
+	NORMAL1, NORMAL2, NORMAL3, NORMAL4, NORMAL5, NORMAL6, NORMAL7, NORMAL8, NORMAL9,
+	CHASE1, CHASE2, CHASE3, CHASE4, CHASE5,
+	LASER1, LASER2, LASER3, LASER4, LASER5,
+	ACCEL1, ACCEL2, ACCEL3, ACCEL4, ACCEL5,
+	BRAKE1, BRAKE2, BRAKE3, BRAKE4, BRAKE5,
+	POINT1, POINT2, POINT3, POINT4, POINT5,
+	BREATH1, BREATH2, BREATH3, BREATH4, BREATH5,
+	RING1, RING2, RING3, RING4,
+	AURA,
+	//attacks
+	SWORD_ATTACK, HEAVY_ATTACK, SPEAR_ATTACK,
+	SWORD_THROW, HEAVY_THROW, SPEAR_THROW,
+	PLAYER_MAG00, PLAYER_MAG01, PLAYER_MAG02, PLAYER_MAG03, PLAYER_MAG04,
+	ENEMY_AURA,
+	//staging
+	TYAKUTI, ATTACK, DASH_KEMURI, HIT_WALL, CHAGE, TAP, ARROW, ARROW2,
+	GOLD_GET, GEM_GET, ENCOUNT, ENCOUNT_END, BLOCK_BLEAK,
+	//field objects
+	STONE, STONE_HARD, WOOD, KINOKO_FIT, KINOKO_JUMP, SABOTEN,
+	MAHOUJIN, MAHOUJIN_DOWN, YAJIRUSI, YAJIRUSI_DOWN, POD_2, POD_1,
+	//bonus pickups
+	CAT_BORNUS, CAT_BORNUS2, CAT_ATTACK,
+	CHILD_ATTACK01, CHILD_ATTACK02, CHILD_ATTACK03, CHILD_ATTACK04, CHILD_ATTACK05,
+	BORNUS_GARD, BORNUS_POWER, BORNUS_SPEED, BORNUS_SKILL, BORNUS_HEART,
+	CUSTOM,
+}
+
+//effect flags (a bit set)
+[System.Flags]
+public enum EffFlag {
+	NONE			= 0,
+	USE_HIT			= 1 << 0,
+	USE_HITLOST		= 1 << 1,
+	USE_HITEND		= 1 << 2,
+	USE_MUL_SCL		= 1 << 3,
+	USE_HANSHA		= 1 << 4,
+	USE_ROT_FLONT	= 1 << 5,
+	USE_PLAYER		= 1 << 6,
+	USE_ACCELE		= 1 << 7,
+	USE_ADD_POS		= 1 << 8,
+	USE_ADD_SCL		= 1 << 9,
+	USE_ADD_ROT		= 1 << 10,
+	USE_HIT_BONUS	= 1 << 11,
+	USE_LINEHIT		= 1 << 12,
+	USE_TARGET		= 1 << 13,
+	USE_CHILD		= 1 << 14,
+	USE_ATTACTH		= 1 << 15,
+	USE_OBJ			= 1 << 16,
+	USE_hensa		= 1 << 17,
+}
+
+//enemy moves (enemy_table's type; bosses from 50)
+public enum EnemyMove {
+	STOP = 0,
+	CHASE01 = 1,
+	CHASE02 = 2,
+	FREEMOVE = 3,
+	RANAWAY = 4,
+	RANAWAY2 = 5,
+	JUMP = 6,
+	JUMP2 = 7,
+	FLYING = 8,
+	FLYING2 = 9,
+	BOUND = 10,
+	RIGHTREFT = 11,
+	UPDOWN = 12,
+	WALLWALK = 13,
+	WARP = 14,		//hiding moves: 14, 15, 19, 20 get no warning tint
+	WARP2 = 15,
+	REVENGE = 16,
+	REVENGE2 = 17,
+	REVENGE3 = 18,
+	MOGURI = 19,
+	MOGURI2 = 20,
+	BOSS_JUMP1 = 50,
+	BOSS_JUMP2 = 51,
+	BOSS_JUMP3 = 52,
+	BOSS_JUMP4 = 53,
+	BOSS_JUMP5 = 54,
+	BOSS_MOVE1 = 55,
+	BOSS_MOVE2 = 56,
+	BOSS_MOVE3 = 57,
+	BOSS_MOVE5 = 59,
+	BOSS_BACK1 = 60,
+	BOSS_BACK2 = 61,
+	BOSS_OUT1 = 62,
+	BOSS_OUT2 = 63,
+	BOSS_BOUND1 = 64,
+	BOSS_BOUND2 = 65,
+	BOSS_ROLL = 66,
+	BOSS_STOP = 67,
+}
+
+//enemy idle animation (enemy_table's ANIME % 20)
+public enum EnemyAnime {
+	ROLLING = 0,
+	ROLLING_H = 1,
+	SIZE_XY = 2,
+	SIZE_X = 3,
+	SIZE_Y = 4,
+	MOVE_X = 5,
+	MOVE_Y = 6,
+	JUMP = 7,
+	ROLLING2 = 8,
+	ROLLING_H2 = 9,
+	SIZE_XY2 = 10,
+	SIZE_X2 = 11,
+	SIZE_Y2 = 12,
+	MOVE_X2 = 13,
+	MOVE_Y2 = 14,
+	JUMP2 = 15,
+	STOP = 16,
+}
