@@ -1,0 +1,55 @@
+// The start does Unity's part: it builds the scene objects and prefabs that the game's scripts look up
+// by name, tag or component, and wires what the Unity scene wired in the Inspector.
+using UnityEngine;
+using UnityStandardAssets.ImageEffects;
+
+public static partial class Scene {
+
+	// a fresh world with its saves in saveDir; Awake runs once everything stands, as at a scene load
+	public static void Build(string saveDir) {
+		Engine.Reset();
+		Application.persistentDataPath = saveDir;
+		Engine.BeginScene();
+
+		Prefab("Prefabs/Block00", false, typeof(SpriteRenderer), typeof(BlockController));
+		Prefab("Prefabs/EffDot", false, typeof(SpriteRenderer), typeof(EffectController));
+		Prefab("Prefabs/parts", false, typeof(SpriteRenderer), typeof(PartsMove));
+		Prefab("Prefabs/Map00", true, typeof(SpriteRenderer), typeof(MapController));
+		Prefab("Prefabs/Map01", true, typeof(SpriteRenderer), typeof(MapController));
+		Prefab("Enemys/mon0", true, typeof(SpriteRenderer), typeof(BlockRoot));
+		Prefab("Enemys/mon_Shadow", true, typeof(SpriteRenderer));
+
+		GameObject cam = Object("Main Camera", "MainCamera", typeof(Camera), typeof(ScreenOverlay));
+		GameObject back = Object("Battle_BackBmp", null, typeof(SpriteRenderer));
+		back.transform.SetParent(cam.transform, false);
+
+		GameObject player = Object("Player", "Player", typeof(TrailRenderer), typeof(PlayerController));
+		GameObject body = Object("body", null, typeof(SpriteRenderer));
+		body.transform.SetParent(player.transform, false);
+
+		Object("SunCamera", "SunCamera");
+		Object("MapBase", null);
+		Object("back", null);
+		Canvas();
+		Object("Effect", null, typeof(EffectRoot));
+
+		GameObject main = Object("GameMain", null, typeof(EventRoot), typeof(TMXLoader), typeof(UnityAdsController), typeof(Data));
+		main.GetComponent<EventRoot>().Battle_BackBmp = back;
+
+		Engine.EndScene();
+	}
+
+	static GameObject Object(string name, string tag, params System.Type[] components) {
+		GameObject go = new GameObject(name);
+		if (tag != null) go.tag = tag;
+		foreach (System.Type t in components) go.Attach((Component)System.Activator.CreateInstance(t));
+		return go;
+	}
+
+	static GameObject Prefab(string path, bool active, params System.Type[] components) {
+		GameObject go = Object(System.IO.Path.GetFileName(path), null, components);
+		go.SetActive(active);
+		Resources.AddPrefab(path, go);
+		return go;
+	}
+}
