@@ -11,19 +11,21 @@ public static partial class Scene {
 		Application.persistentDataPath = saveDir;
 		Engine.BeginScene();
 
-		Prefab("Prefabs/Block00", false, typeof(SpriteRenderer), typeof(BlockController));
-		Prefab("Prefabs/EffDot", false, typeof(SpriteRenderer), typeof(EffectController));
+		// scales as the scripts reset them: blocks 20.2, effects 20; an enemy is 10 at SIZE 8
+		Prefab("Prefabs/Block00", false, typeof(SpriteRenderer), typeof(BlockController)).transform.localScale = new Vector3(20.2f, 20.2f, 1f);
+		Prefab("Prefabs/EffDot", false, typeof(SpriteRenderer), typeof(EffectController)).transform.localScale = new Vector3(20f, 20f, 1f);
 		Prefab("Prefabs/parts", false, typeof(SpriteRenderer), typeof(PartsMove));
 		Prefab("Prefabs/Map00", true, typeof(SpriteRenderer), typeof(MapController));
 		Prefab("Prefabs/Map01", true, typeof(SpriteRenderer), typeof(MapController));
-		Prefab("Enemys/mon0", true, typeof(SpriteRenderer), typeof(BlockRoot));
+		Prefab("Enemys/mon0", true, typeof(SpriteRenderer), typeof(BlockRoot)).transform.localScale = new Vector3(10f, 10f, 1f);
 		Prefab("Enemys/mon_Shadow", true, typeof(SpriteRenderer));
 
-		GameObject cam = Object("Main Camera", "MainCamera", typeof(Camera), typeof(ScreenOverlay));
+		GameObject cam = Object("Main Camera", "MainCamera", typeof(Camera), typeof(ScreenOverlay), typeof(CameraController));
 		GameObject back = Object("Battle_BackBmp", null, typeof(SpriteRenderer));
 		back.transform.SetParent(cam.transform, false);
 
 		GameObject player = Object("Player", "Player", typeof(TrailRenderer), typeof(PlayerController));
+		player.transform.localScale = new Vector3(7f, 7f, 7f);
 		GameObject body = Object("body", null, typeof(SpriteRenderer));
 		body.transform.SetParent(player.transform, false);
 

@@ -12,11 +12,15 @@ namespace UnityEngine {
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
-		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		static bool loading;
 
 		// a fresh, empty world: the tests start each game in one
 		public static void Reset() {
+			foreach (GameObject go in objects) {
+				go.destroyed = true;
+				foreach (Component c in go.components) c.destroyed = true;
+			}
 			objects.Clear();
 			coroutines.Clear();
 			destroyQueue.Clear();
@@ -93,15 +97,14 @@ namespace UnityEngine {
 		// calls a message by name, private ones included; nothing if the behaviour lacks it
 		internal static void Call(Component c, string name, object arg) {
 			Type type = c.GetType();
-			string key = type.FullName + "." + name;
-			if (!methods.TryGetValue(key, out MethodInfo m)) {
+			if (!methods.TryGetValue((type, name), out MethodInfo m)) {
 				m = null;
 				for (Type t = type; t != null && m == null; t = t.BaseType) {
 					foreach (MethodInfo mi in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 						if (mi.Name == name && mi.GetParameters().Length == (arg == null ? 0 : 1)) m = mi;
 					}
 				}
-				methods[key] = m;
+				methods[(type, name)] = m;
 			}
 			if (m == null) return;
 			try {
