@@ -1,13 +1,11 @@
-// Stand-in for the SocialConnector share plug-in (not on any registry): it records what would be
-// shared, for the start to print; nothing leaves the machine.
-using System.Collections.Generic;
-
+// Stand-in for the SocialConnector share plug-in (not on any registry): it adds a notice of what
+// would be shared, for the start to print; nothing leaves the machine.
 namespace SocialConnector {
 	public static class SocialConnector {
-		internal static readonly List<string> shared = new List<string>();
 
 		public static void Share(string text, string url, string textureUrl) {
-			shared.Add(text + "\n" + url + "\n" + textureUrl);
+			string t = text.Trim().Replace("\n\n", "\n").Replace("\n", " / ");
+			UnityEngine.Application.notices.Add("share \"" + t + "\" " + url + " image " + textureUrl);
 		}
 	}
 }
