@@ -299,8 +299,8 @@ public class Data : MonoBehaviour {
 			Data.sd.lvup_num = 0;
 			Data.sd.dungeon_num = 0;
 			Data.sd.event_num = 0;
-			Data.sd.crystal_num = 925252525;
-			Data.sd.gold = 925252525;
+			Data.sd.crystal_num = 0;
+			Data.sd.gold = 0;
 			Data.sd.quest_touha = 0;
 			Data.sd.quest_batlle = 0;
 			Data.sd.quest_lvup = 0;
