@@ -117,7 +117,7 @@ public class Game {
 		StringBuilder sb = new StringBuilder();
 		foreach (Text t in Find<Text>()) {
 			if (!t.enabled || t.text == null) continue;
-			string text = t.text.Replace("\n", " / ");
+			string text = t.text.Replace("\r", "").Replace("\n", " / ");
 			if (everything || !shown.TryGetValue(t, out string old) || old != text) {
 				if (text.Length > 0 || everything) sb.Append("  ").Append(t.gameObject.name).Append(": ").Append(text).Append('\n');
 			}

@@ -179,7 +179,7 @@ public static class Sound {
 
 	// the sources of this scene; a new scene (new game) gets new ones and starts silent
 	static void Check(){
-		if(root != null && GameObject.Find("Sound") == root) return;
+		if(root != null) return;
 		root = new GameObject("Sound");
 		bgm = Source("SoundBgm");
 		bgm.loop = true;
