@@ -115,6 +115,7 @@ public class Game {
 	// the texts that changed (all of them with everything), what the device was asked, and the game's status
 	void Print(bool everything) {
 		StringBuilder sb = new StringBuilder();
+		HashSet<Text> seen = new HashSet<Text>();
 		foreach (Text t in Find<Text>()) {
 			if (!t.enabled || t.text == null) continue;
 			string text = t.text.Replace("\n", " / ");
@@ -122,6 +123,11 @@ public class Game {
 				if (text.Length > 0 || everything) sb.Append("  ").Append(t.gameObject.name).Append(": ").Append(text).Append('\n');
 			}
 			shown[t] = text;
+			seen.Add(t);
+		}
+		// a text that left the screen is printed again when it comes back
+		foreach (Text t in new List<Text>(shown.Keys)) {
+			if (!seen.Contains(t)) shown.Remove(t);
 		}
 		foreach (string n in Application.notices) sb.Append("  >> ").Append(n.Replace("\n", " / ")).Append('\n');
 		Application.notices.Clear();
