@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// A game as a player runs it: play/'s scene, frames and typed commands, saving into its own folder.
+sealed class Session : IDisposable {
+	public readonly string Dir;
+	readonly bool own;
+	readonly StringWriter screen = new StringWriter();
+	readonly Game game;
+
+	public Session(string dir = null) {
+		own = dir == null;
+		Dir = dir ?? Path.Combine(Path.GetTempPath(), "sellevia-" + Guid.NewGuid().ToString("N"));
+		game = new Game(Dir, screen);
+	}
+
+	public string Screen { get { return screen.ToString(); } }
+
+	// runs typed commands; returns what they printed
+	public string Do(params string[] commands) {
+		int from = screen.GetStringBuilder().Length;
+		foreach (string c in commands) game.Command(c);
+		return screen.ToString().Substring(from);
+	}
+
+	// one drag from the centre: "up", "down", "left" or "right" is one tile on the map
+	public string Walk(params string[] dirs) {
+		string printed = "";
+		foreach (string d in dirs) {
+			int dx = d == "right" ? 100 : d == "left" ? -100 : 0;
+			int dy = d == "up" ? 100 : d == "down" ? -100 : 0;
+			printed += Do("press 360 640", "drag " + (360 + dx) + " " + (640 + dy), "release", "wait 0.5");
+		}
+		return printed;
+	}
+
+	// taps through the texts of an event, a second apart
+	public string Taps(int n) {
+		string printed = "";
+		for (int i = 0; i < n; i++) printed += Do("tap", "wait 1.1");
+		return printed;
+	}
+
+	public void Dispose() {
+		if (own && Directory.Exists(Dir)) Directory.Delete(Dir, true);
+	}
+}
