@@ -16,7 +16,7 @@ public class Game {
 		this.output = output;
 		Scene.Build(saveDir);
 		Frame();
-		Print(false);
+		Print(false, true);
 	}
 
 	public bool Quit { get { return Application.quitRequested; } }
@@ -64,13 +64,14 @@ public class Game {
 				Wait(w.Length > 1 ? float.Parse(w[1], CultureInfo.InvariantCulture) : 1f);
 				break;
 			case "show":
-				Print(true);
+				Print(true, true);
 				return;
 			default:
 				output.WriteLine("? commands: press X Y, drag X Y, release, tap [X Y], key NAME, click NAME, wait SECONDS, show");
 				return;
 		}
-		Print(false);
+		// mid-step the hero's tile flickers: the status waits for a command that lets time pass
+		Print(false, w[0] != "press" && w[0] != "drag" && w[0] != "release");
 	}
 
 	// a screen position in pixels, origin bottom-left; none given is the centre
@@ -113,7 +114,7 @@ public class Game {
 	}
 
 	// the texts that changed (all of them with everything), what the device was asked, and the game's status
-	void Print(bool everything) {
+	void Print(bool everything, bool withStatus) {
 		StringBuilder sb = new StringBuilder();
 		HashSet<Text> seen = new HashSet<Text>();
 		foreach (Text t in Find<Text>()) {
@@ -132,8 +133,10 @@ public class Game {
 		foreach (string n in Application.notices) sb.Append("  >> ").Append(n.Replace("\n", " / ")).Append('\n');
 		Application.notices.Clear();
 		string s = Status();
-		if (everything || s != status) sb.Append("  [").Append(s).Append("]\n");
-		status = s;
+		if (withStatus && (everything || s != status)) {
+			sb.Append("  [").Append(s).Append("]\n");
+			status = s;
+		}
 		if (everything) {
 			sb.Append("  buttons:");
 			foreach (Button b in Buttons()) sb.Append(' ').Append(b.gameObject.name);

@@ -1,5 +1,8 @@
 // The start does Unity's part: it builds the scene objects and prefabs that the game's scripts look up
 // by name, tag or component, and wires what the Unity scene wired in the Inspector.
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 
@@ -7,6 +10,7 @@ public static partial class Scene {
 
 	// a fresh world with its saves in saveDir; Awake runs once everything stands, as at a scene load
 	public static void Build(string saveDir) {
+		FreshStatics();
 		Engine.Reset();
 		Application.persistentDataPath = saveDir;
 		Engine.BeginScene();
@@ -39,6 +43,23 @@ public static partial class Scene {
 		main.GetComponent<EventRoot>().Battle_BackBmp = back;
 
 		Engine.EndScene();
+	}
+
+	static Dictionary<FieldInfo, object> firstValues;
+
+	// as at a launch, the game's static fields start from their first values (the tests start many games in one process)
+	static void FreshStatics() {
+		if (firstValues == null) {
+			firstValues = new Dictionary<FieldInfo, object>();
+			foreach (System.Type t in typeof(Data).Assembly.GetTypes()) {
+				if (t.Namespace != null || t.ContainsGenericParameters || t == typeof(Scene)) continue;
+				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
+					if (!f.IsLiteral && !f.IsInitOnly) firstValues[f] = f.GetValue(null);
+				}
+			}
+		}
+		foreach (KeyValuePair<FieldInfo, object> v in firstValues) v.Key.SetValue(null, v.Value);
 	}
 
 	static GameObject Object(string name, string tag, params System.Type[] components) {

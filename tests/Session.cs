@@ -32,15 +32,15 @@ sealed class Session : IDisposable {
 		foreach (string d in dirs) {
 			int dx = d == "right" ? 100 : d == "left" ? -100 : 0;
 			int dy = d == "up" ? 100 : d == "down" ? -100 : 0;
-			printed += Do("press 360 640", "drag " + (360 + dx) + " " + (640 + dy), "release", "wait 0.5");
+			printed += Do("press 360 640", "drag " + (360 + dx) + " " + (640 + dy), "release", "wait 1");
 		}
 		return printed;
 	}
 
-	// taps through the texts of an event, a second apart
+	// taps through the texts of an event, each read for a while first; the hero stands still a second after
 	public string Taps(int n) {
 		string printed = "";
-		for (int i = 0; i < n; i++) printed += Do("tap", "wait 1.1");
+		for (int i = 0; i < n; i++) printed += Do("wait 1", "tap", "wait 1");
 		return printed;
 	}
 
