@@ -149,6 +149,7 @@ public class Game {
 	static string Status() {
 		string s = "tile " + Data.PosX + "," + Data.PosY + "  " + Data.is_state;
 		if (Data.is_state == STATE.BATTLE || Data.is_state == STATE.BATTLE_START) s += "  enemies left " + Data.nEnemyCount;
+		if (AudioSource.music != null && AudioSource.music.isPlaying) s += "  music " + AudioSource.music.clip.name;
 		return s;
 	}
 }

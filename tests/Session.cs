@@ -44,6 +44,40 @@ sealed class Session : IDisposable {
 		return printed;
 	}
 
+	// taps through an event's texts until the hero is free on the field again
+	public string TapsToField() {
+		string printed = "";
+		for (int i = 0; i < 10 && Data.is_state != STATE.FIELD; i++) printed += Taps(1);
+		return printed + Do("wait 1");
+	}
+
+	// launches the hero at the enemies until the battle is won, and reads the win
+	public string Fight() {
+		string printed = "";
+		for (int i = 0; i < 60 && !printed.Contains("All enemies defeated"); i++) {
+			printed += Do("press 360 640", "drag " + (300 + i * 37 % 120) + " 800", "release", "wait 1.2");
+		}
+		return printed + Do("wait 5");
+	}
+
+	// clicks the menu row that shows these words, as a player reads the screen first
+	public string Choose(string words) {
+		foreach (string line in Do("show").Split('\n')) {
+			int colon = line.IndexOf(": ");
+			if (colon < 0 || !line.Contains(words)) continue;
+			string name = line.Substring(2, colon - 2);
+			if (name.EndsWith("Text") || name.EndsWith("Info")) name = name.Substring(0, name.Length - 4);
+			return Do("click " + name);
+		}
+		throw new Xunit.Sdk.XunitException("no row shows " + words);
+	}
+
+	// the town menu's row that shows these words, opening the menu first
+	public string Menu(string words) {
+		if (!Do("show").Contains("TownMenu:")) Do("click Town");
+		return Choose(words);
+	}
+
 	public void Dispose() {
 		if (own && Directory.Exists(Dir)) Directory.Delete(Dir, true);
 	}

@@ -86,22 +86,20 @@ namespace UnityEngine {
 
 	public class AudioClip : Object { }
 
-	// keeps what is playing and at which volume; the start prints it
+	// keeps what is playing and at which volume; the start prints the music
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
 		public float time;
 		public bool isPlaying { get; private set; }
-		internal static readonly List<string> played = new List<string>();
+		internal static AudioSource music;
 
 		public void Play() {
 			isPlaying = clip != null;
-			if (isPlaying) played.Add(clip.name);
+			if (isPlaying && loop) music = this;
 		}
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip, float volumeScale) {
-			if (clip != null) played.Add(clip.name);
-		}
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 }
