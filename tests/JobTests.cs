@@ -212,9 +212,11 @@ public class JobTests {
 			Assert.Equal(4, Data.sd.etc[20]);
 			Assert.Equal(0.4f, GameObject.Find("SoundBgm").GetComponent<AudioSource>().volume, 3);
 
-			s.Menu("Escape");
-			s.Do("wait 3");
-			Assert.Contains("[tile 5,55  FIELD", s.Do("show"));
+			// the paid heal of the inn, with the cat medal's gold
+			for (int i = 0; i < 4; i++) s.Do("click Town", "click Quest5", "click Close");
+			s.Do("click Town", "click Inn", "click Yes", "wait 1");
+			Assert.Equal(Data.playercontroller.MAXHP, Data.sd.hp);
+			s.TapsToField();
 
 			// the Ura: in by its door, a battle scores, out by the exit with the score
 			s.Walk("up");
@@ -235,6 +237,12 @@ public class JobTests {
 			s.Menu("Game speed");
 			Assert.Contains("Game speed up", s.Do("wait 0.1", "show"));
 			Assert.Equal(1.25f, Time.timeScale);
+
+			// escape: back to where the last new tile was entered from
+			string back = "[tile " + Data.PosX_old + "," + Data.PosY_old + "  FIELD";
+			s.Menu("Escape");
+			Assert.Contains(back, s.Do("wait 3"));
+			s.Walk("down", "down", "down");
 
 			Assert.Contains("Message: Welcome to SelleVia!", s.Menu("New game+") + s.Do("wait 1"));
 			Assert.Equal(0, Data.GetFlag(6 + 52 * 64));

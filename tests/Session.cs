@@ -51,11 +51,11 @@ sealed class Session : IDisposable {
 		return printed + Do("wait 1");
 	}
 
-	// launches the hero at the enemies until the battle is won, and reads the win
+	// launches the hero at the enemies and fires the skill until the battle is won, and reads the win
 	public string Fight() {
 		string printed = "";
 		for (int i = 0; i < 60 && !printed.Contains("All enemies defeated"); i++) {
-			printed += Do("press 360 640", "drag " + (300 + i * 37 % 120) + " 800", "release", "wait 1.2");
+			printed += Do("press 360 640", "drag " + (300 + i * 37 % 120) + " 800", "release", "wait 0.6", "tap", "wait 0.6");
 		}
 		return printed + Do("wait 5");
 	}
