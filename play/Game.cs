@@ -119,7 +119,7 @@ public class Game {
 		HashSet<Text> seen = new HashSet<Text>();
 		foreach (Text t in Find<Text>()) {
 			if (!t.enabled || t.text == null) continue;
-			string text = t.text.Replace("\r", "").Replace("\n", " / ");
+			string text = string.Join(" / ", t.text.Replace("\r", "").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries));
 			if (everything || !shown.TryGetValue(t, out string old) || old != text) {
 				if (text.Length > 0 || everything) sb.Append("  ").Append(t.gameObject.name).Append(": ").Append(text).Append('\n');
 			}

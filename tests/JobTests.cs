@@ -251,6 +251,9 @@ public class JobTests {
 			s.Menu("Wipe all data");
 			Assert.Equal(0, Data.sd.item[435]);
 			Assert.Equal(0u, Data.sd.gold);
+			s.Taps(5);
+			Assert.Contains(">> quit", s.Menu("Switch the language"));
+			Assert.Equal(11, Data.load().etc[5]);
 		}
 	}
 
