@@ -34,6 +34,14 @@ public class Game {
 	public void Command(string line) {
 		string[] w = line.Trim().Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
 		if (w.Length == 0 || w[0].StartsWith("#")) return;
+		try {
+			Run(w);
+		} catch (Exception e) when (e is FormatException || e is ArgumentException || e is IndexOutOfRangeException) {
+			output.WriteLine("? commands: press X Y, drag X Y, release, tap [X Y], key NAME, click NAME, wait SECONDS, show");
+		}
+	}
+
+	void Run(string[] w) {
 		switch (w[0]) {
 			case "press":
 				Input.PressMouse(Point(w, 1));
@@ -67,8 +75,7 @@ public class Game {
 				Print(true, true);
 				return;
 			default:
-				output.WriteLine("? commands: press X Y, drag X Y, release, tap [X Y], key NAME, click NAME, wait SECONDS, show");
-				return;
+				throw new FormatException();
 		}
 		// mid-step the hero's tile flickers: the status waits for a command that lets time pass
 		Print(false, w[0] != "press" && w[0] != "drag" && w[0] != "release");

@@ -15,7 +15,7 @@ public static partial class Scene {
 		Application.persistentDataPath = saveDir;
 		Engine.BeginScene();
 
-		// scales as the scripts reset them: blocks 20.2, effects 20; an enemy is 10 at SIZE 8
+		// scales as the scripts reset them: blocks 20.2, effects 20; an enemy's 10 becomes 1.2 x its SIZE
 		Prefab("Prefabs/Block00", false, typeof(SpriteRenderer), typeof(BlockController)).transform.localScale = new Vector3(20.2f, 20.2f, 1f);
 		Prefab("Prefabs/EffDot", false, typeof(SpriteRenderer), typeof(EffectController)).transform.localScale = new Vector3(20f, 20f, 1f);
 		Prefab("Prefabs/parts", false, typeof(SpriteRenderer), typeof(PartsMove));

@@ -9,7 +9,6 @@ namespace UnityEngine.Events {
 	public class UnityEvent : System.ICloneable {
 		List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
-		public void RemoveAllListeners() { listeners.Clear(); }
 		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
 		// Instantiate gives the copy its own event, so listeners added to one copy stay on it
 		public object Clone() { UnityEvent e = (UnityEvent)MemberwiseClone(); e.listeners = new List<UnityAction>(listeners); return e; }

@@ -107,7 +107,6 @@ namespace UnityEngine {
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static float Clamp01(float f) { return f < 0 ? 0 : f > 1 ? 1 : f; }
-		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 		public static float Repeat(float t, float length) { return Clamp01Len(t - (float)Math.Floor(t / length) * length, length); }
 		static float Clamp01Len(float t, float len) { return t < 0 ? 0 : t > len ? len : t; }
 		public static float DeltaAngle(float current, float target) {

@@ -153,10 +153,10 @@ namespace UnityEngine {
 			set { m_localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value); }
 		}
 
-		public Vector3 TransformPoint(Vector3 p) {
+		Vector3 TransformPoint(Vector3 p) {
 			return position + rotation * Vector3.Scale(lossyScale, p);
 		}
-		public Vector3 InverseTransformPoint(Vector3 p) {
+		Vector3 InverseTransformPoint(Vector3 p) {
 			Vector3 s = lossyScale;
 			Vector3 l = Quaternion.Inverse(rotation) * (p - position);
 			return new Vector3(s.x != 0 ? l.x / s.x : 0, s.y != 0 ? l.y / s.y : 0, s.z != 0 ? l.z / s.z : 0);
@@ -189,9 +189,6 @@ namespace UnityEngine {
 			return null;
 		}
 
-		public int childCount { get { return children.Count; } }
-		public Transform GetChild(int index) { return children[index]; }
-
 		public void SetSiblingIndex(int index) {
 			if (m_parent == null) return;
 			m_parent.children.Remove(this);
@@ -201,14 +198,12 @@ namespace UnityEngine {
 		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}
 
-	public class YieldInstruction { }
-
-	public class WaitForSeconds : YieldInstruction {
+	public class WaitForSeconds {
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
 	}
 
-	public sealed class Coroutine : YieldInstruction {
+	public sealed class Coroutine {
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
 		internal float resumeAt;

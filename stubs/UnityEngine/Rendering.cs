@@ -12,7 +12,7 @@ namespace UnityEngine {
 		public int height { get; private set; }
 		Color32[] pixels;
 
-		public Texture2D(int width, int height) {
+		Texture2D(int width, int height) {
 			this.width = width;
 			this.height = height;
 			pixels = new Color32[width * height];
@@ -47,12 +47,12 @@ namespace UnityEngine {
 		public int sortingOrder;
 		public string sortingLayerName = "Default";
 		Material m_material;
+		Material shared;
 		// reading material gives this renderer its own copy, as in Unity
 		public Material material {
-			get { if (m_material == null || m_material == sharedMaterial) m_material = new Material(sharedMaterial ?? new Material("Sprites-Default")); return m_material; }
-			set { m_material = value; sharedMaterial = value; }
+			get { if (m_material == null || m_material == shared) m_material = new Material(shared ?? new Material("Sprites-Default")); return m_material; }
+			set { m_material = value; shared = value; }
 		}
-		public Material sharedMaterial;
 	}
 
 	public class SpriteRenderer : Renderer {
@@ -64,7 +64,7 @@ namespace UnityEngine {
 
 	// a perspective camera looking along +z
 	public class Camera : Behaviour {
-		public float fieldOfView = 90f;
+		const float fieldOfView = 90f;
 		public float orthographicSize = 5f;
 
 		public static Camera main {

@@ -21,7 +21,7 @@ namespace UnityEngine {
 		internal static void Reset() { timeScale = 1f; deltaTime = 0f; time = 0f; frameCount = 0; }
 	}
 
-	public enum KeyCode { None, Tab, Escape, Delete, LeftShift, LeftControl }
+	public enum KeyCode { Tab, Escape, Delete, LeftShift, LeftControl }
 
 	// the start sets the pointer and keys; "Down" lasts one frame
 	public static class Input {
@@ -77,10 +77,10 @@ namespace UnityEngine {
 		internal static void Reset() { targetFrameRate = -1; quitRequested = false; notices.Clear(); Screen.Reset(); }
 	}
 
+	// the game's log is not shown
 	public static class Debug {
-		internal static TextWriter writer;
-		public static void Log(object message) { writer?.WriteLine(message); }
-		public static void LogWarning(object message) { writer?.WriteLine(message); }
+		public static void Log(object message) { }
+		public static void LogWarning(object message) { }
 	}
 
 	public class PlayerPrefsException : Exception {
