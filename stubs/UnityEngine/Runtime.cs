@@ -67,7 +67,7 @@ namespace UnityEngine {
 			notices.Add("quit");
 		}
 		public static void OpenURL(string url) { notices.Add("open " + url); }
-		// writes a blank placeholder image where the game looks for it
+		// an empty file stands for the image, where the game looks for it
 		public static void CaptureScreenshot(string filename) {
 			string path = Path.Combine(persistentDataPath, filename);
 			Directory.CreateDirectory(persistentDataPath);
