@@ -122,7 +122,7 @@ public class JobTests {
 			Assert.Contains("Message: Reward received!", s.Do("click Quest2"));
 			Assert.Equal(1, Data.sd.item[456]);
 			s.Do("click Close");
-			for (int i = 0; i < 4; i++) s.Do("click Town", "click Quest5", "click Close");
+			s.CatMedals(4);
 
 			uint gold = Data.sd.gold;
 			s.Do("click Town");
@@ -152,8 +152,7 @@ public class JobTests {
 	public void AnOwnedItemIsWornAndThePaidUpgradeLevelsTheEquipmentUp() {
 		using (Session s = new Session()) {
 			s.Taps(5);
-			// the cat medal pays gold at every second visit
-			for (int i = 0; i < 12; i++) s.Do("click Town", "click Quest5", "click Close");
+			s.CatMedals(12);
 			Assert.True(Data.sd.gold >= 180);
 			s.Do("click Town", "click Shop2", "click Close");
 			Assert.Equal(1, Data.sd.item[290]);
@@ -213,7 +212,7 @@ public class JobTests {
 			Assert.Equal(0.4f, GameObject.Find("SoundBgm").GetComponent<AudioSource>().volume, 3);
 
 			// the paid heal of the inn, with the cat medal's gold
-			for (int i = 0; i < 4; i++) s.Do("click Town", "click Quest5", "click Close");
+			s.CatMedals(4);
 			s.Do("click Town", "click Inn", "click Yes", "wait 1");
 			Assert.Equal(Data.playercontroller.MAXHP, Data.sd.hp);
 			s.TapsToField();

@@ -51,6 +51,11 @@ sealed class Session : IDisposable {
 		return printed + Do("wait 1");
 	}
 
+	// claims the town's cat medal n times: it pays gold at every second claim
+	public void CatMedals(int n) {
+		for (int i = 0; i < n; i++) Do("click Town", "click Quest5", "click Close");
+	}
+
 	// launches the hero at the enemies and fires the skill until the battle is won, and reads the win
 	public string Fight() {
 		string printed = "";

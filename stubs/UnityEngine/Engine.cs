@@ -17,11 +17,7 @@ namespace UnityEngine {
 
 		// a fresh, empty world: the tests start each game in one
 		public static void Reset() {
-			foreach (GameObject go in objects) {
-				go.destroyed = true;
-				foreach (Component c in go.components) c.destroyed = true;
-			}
-			objects.Clear();
+			foreach (GameObject go in objects.ToArray()) Kill(go);
 			coroutines.Clear();
 			destroyQueue.Clear();
 			Time.Reset();
@@ -175,8 +171,9 @@ namespace UnityEngine {
 		static void Remap(Component c, Dictionary<Object, Object> map) {
 			for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType) {
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.GetValue(c) is Object o && map.TryGetValue(o, out Object n)) f.SetValue(c, n);
-					else if (f.FieldType.IsClass && f.GetValue(c) is ICloneable && !(f.GetValue(c) is string)) f.SetValue(c, ((ICloneable)f.GetValue(c)).Clone());
+					object v = f.GetValue(c);
+					if (v is Object o && map.TryGetValue(o, out Object n)) f.SetValue(c, n);
+					else if (v is ICloneable copy && !(v is string)) f.SetValue(c, copy.Clone());
 				}
 			}
 		}

@@ -33,6 +33,7 @@ public class UIController : MonoBehaviour {
 	Image i_sp;
 	float hp_flash = 0;
 	//equipment panel
+	static readonly string[] slot_text = {"Body","Arms","Parts"};
 	GameObject o_panel;
 	ItemController[] equip_item = new ItemController[3];
 	Text[] t_equip = new Text[3];
@@ -87,7 +88,6 @@ public class UIController : MonoBehaviour {
 		i_sp = transform.FindChild("SPBar").GetComponent<Image>();
 
 		o_panel = transform.FindChild("Panel").gameObject;
-		string[] slot_text = {"Body","Arms","Parts"};
 		for(int i = 0;i < 3;i++) {
 			int slot = i;
 			GameObject obj = o_panel.transform.FindChild("Equip"+i).gameObject;
@@ -333,7 +333,6 @@ public class UIController : MonoBehaviour {
 	//owned items of a slot to wear
 	void ShowEquip(int slot) {
 		CloseMenus();
-		string[] slot_text = {"Body","Arms","Parts"};
 		t_equip_menu.text = slot_text[slot];
 		int n = 0;
 		for(int id = slot*144;id < slot*144+144;id++) {
