@@ -95,7 +95,7 @@ public class JobTests {
 			string beaten = "";
 			for (int i = 0; i < 90 && !beaten.Contains("You were beaten!"); i++) beaten += s.Do("wait 1");
 			Assert.Contains("HP: 0/45", beaten);
-			Assert.Contains("[tile 5,55  FIELD", s.Taps(1) + s.Do("wait 6"));
+			Assert.Contains("[tile 5,55  FIELD  music bgm_field01]", s.Taps(1) + s.Do("wait 6"));
 			Assert.Equal(0, Data.nEnemyCountMAX);
 			Assert.Contains("[tile 4,55  FIELD", s.Walk("left"));
 		}
