@@ -129,7 +129,7 @@ public class TMXLoader : MonoBehaviour
 
 	public void update_chip(){
 
-		for(int i = 0; i < 165; i++){
+		for(int i = 0; i < map_controller_num; i++){
 			map_controllers[ i ].updatechip();
 		}
 	}

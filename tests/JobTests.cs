@@ -17,6 +17,7 @@ public class JobTests {
 				Assert.Contains("Message: Welcome back to SelleVia.", again.Screen);
 				Assert.Contains("[tile 6,56", again.Screen);
 				Assert.Equal(1u, Data.sd.move_num);
+				Assert.Contains("FIELD", again.Do("tap", "wait 1"));	//a tap while the map still loads
 			}
 		}
 	}
@@ -253,6 +254,15 @@ public class JobTests {
 			s.Taps(5);
 			Assert.Contains(">> quit", s.Menu("Switch the language"));
 			Assert.Equal(11, Data.load().etc[5]);
+			// the choice stays over a start: the next switch goes to Japanese, and the start after speaks it
+			using (Session again = new Session(s.Dir)) {
+				Assert.Contains("Message: Welcome back", again.Screen);
+				again.TapsToField();
+				Assert.Contains(">> quit", again.Menu("Switch the language"));
+			}
+			using (Session again = new Session(s.Dir)) {
+				Assert.Contains("Message: おかえり！", again.Screen);
+			}
 		}
 	}
 

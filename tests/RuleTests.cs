@@ -51,7 +51,7 @@ public class RuleTests {
 	[Fact]
 	public void TheTablesLoadWithoutCommentRowsAndEachEquipmentGetsItsRCopy() {
 		using (Session s = new Session()) {
-			string[] lines = File.ReadAllLines(Path.Combine(System.AppContext.BaseDirectory, "Resources", "event_table.csv"));
+			string[] lines = File.ReadAllLines(Path.Combine(System.AppContext.BaseDirectory, "Resources", "event_table_en.csv"));
 			int rows = lines.Count(l => l.Length > 0 && l[0] != ';' && l[0] != '/');
 			Assert.Equal(rows, Data.csv_ev.Count(e => e.TYPE != '\0'));
 			Assert.Equal('S', Data.csv_ev[0].TYPE);

@@ -66,7 +66,7 @@ public class EventRoot : MonoBehaviour
 										else
 												LastMess = LastMess + "Damage☆     ";
 										
-										if (Data.Bonus_BattleTime < 25 + 25 * battle_num_max)
+										if (Data.Bonus_BattleTime < 20 + 20 * battle_num_max)
 												LastMess = LastMess + "Time★     ";
 										else
 												LastMess = LastMess + "Time☆     ";
@@ -1597,10 +1597,10 @@ public class EventRoot : MonoBehaviour
 					wait = 0;
 					step = 1;
 					Data.AttackTime = 0;
-					Data.AttackNum = 0;
 					//連撃ストップ
 					if (Data.AttackNum > 0)
 						Data.ui.SetUnderMessage (Data.AttackNum + Data.txt[63]);
+					Data.AttackNum = 0;
 					
 					//ストップ解除
 					Data.ui.SetUnderMessage (Data.txt[64]);

@@ -27,7 +27,7 @@ public class ItemController : MonoBehaviour {
 			i_gage.color = Color.white;
 		}else{
 			i_icon.color = Color.gray;
-			i_gage.color = Color.white;
+			i_gage.color = Color.gray;
 		}
 	}
 

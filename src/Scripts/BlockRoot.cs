@@ -368,7 +368,7 @@ public class BlockRoot : MonoBehaviour {
 	public void BlockBreak2(int x, int y, int w,  int h) {
 		for (int bx = x-w; bx < x+w; bx++) {
 			for (int by = y-h; by < y+h; by++) {
-				if (bx >= 0 && by >= 0 && bx < 128 && by < 128) {
+				if (bx >= 0 && by >= 0 && bx < tex_w && by < tex_h) {
 					if (bx != x || by != y) {
 						if (block [bx, by] != null) {
 							if (block [bx, by].step == Block.STEP.WAIT) {
@@ -770,7 +770,7 @@ public class BlockRoot : MonoBehaviour {
 		// 次の挙動に変更
 		if (maxtime + waittime < move_time) {
 			for(int i=0; i< Data.en [ID].MV.Length; i++){
-				MVNO = (MVNO + i) % Data.en [ID].MV.Length;
+				MVNO = (MVNO + (i == 0 ? 0 : 1)) % Data.en [ID].MV.Length;
 				if ( Data.en [ID].MV[MVNO].conditions < 10) {// 常にout
 					if( i != 0 && step_count == 0 ) break;
 					if ( Data.en[ID].MV[MVNO].conditions >= step_count ) {

@@ -36,9 +36,14 @@ namespace UnityEngine {
 		internal Sprite(Texture2D texture) { this.texture = texture; name = texture.name; }
 	}
 
+	// a built-in shader, known by its name
+	public class Shader : Object {
+		public static Shader Find(string name) { return new Shader { name = name }; }
+	}
+
 	public class Material : Object {
 		public Color color = Color.white;
-		public Material(string name) { this.name = name; }
+		public Material(Shader shader) { name = shader.name; }
 		public Material(Material source) { name = source.name; color = source.color; }
 	}
 
@@ -50,7 +55,7 @@ namespace UnityEngine {
 		Material shared;
 		// reading material gives this renderer its own copy, as in Unity
 		public Material material {
-			get { if (m_material == null || m_material == shared) m_material = new Material(shared ?? new Material("Sprites-Default")); return m_material; }
+			get { if (m_material == null || m_material == shared) m_material = new Material(shared ?? new Material(Shader.Find("Sprites/Default"))); return m_material; }
 			set { m_material = value; shared = value; }
 		}
 	}

@@ -67,10 +67,10 @@ namespace UnityEngine {
 			notices.Add("quit");
 		}
 		public static void OpenURL(string url) { notices.Add("open " + url); }
-		// an empty file stands for the image, where the game looks for it
+		// an empty file stands for the image; as in a desktop build, a bare name lands in the working folder
 		public static void CaptureScreenshot(string filename) {
-			string path = Path.Combine(persistentDataPath, filename);
-			Directory.CreateDirectory(persistentDataPath);
+			string path = Path.GetFullPath(filename);
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			File.WriteAllBytes(path, new byte[0]);
 			notices.Add("screenshot " + path);
 		}

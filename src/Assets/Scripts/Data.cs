@@ -475,7 +475,7 @@ public class Data : MonoBehaviour {
 		camPosX = (int)(camp.x/16);
 		camPosY = (int)(camp.y/16);
 
-		string ENG = string.Empty;
+		ENG = string.Empty;
 		if(sd.etc[0x5] < 10){
 			if(Application.systemLanguage != SystemLanguage.Japanese){
 				ENG = "_en";
@@ -488,7 +488,6 @@ public class Data : MonoBehaviour {
 			ENG = "_en";
 			ui.SetMessageWidth();
 		}
-		sd.etc[0x5] = 0;
 
 		LoadEff_CSV();
 
@@ -796,10 +795,10 @@ public class Data : MonoBehaviour {
 			}
 			if(csv_item[itemno].TYPE == 10 && csv_item[itemno].ETC != 0){
 				mess += "  (";
-				if((playercontroller.WeaponType & (1 << 1)) == (1 << 1)){ mess += txt[8]; }
-				if((playercontroller.WeaponType & (1 << 2)) == (1 << 2)){ mess += txt[9]; }
-				if((playercontroller.WeaponType & (1 << 3)) == (1 << 3)){ mess += txt[10]; }
-				if((playercontroller.WeaponType & (1 << 4)) == (1 << 4)){ mess += txt[11]; }
+				if((csv_item[itemno].ETC & (1 << 1)) == (1 << 1)){ mess += txt[8]; }
+				if((csv_item[itemno].ETC & (1 << 2)) == (1 << 2)){ mess += txt[9]; }
+				if((csv_item[itemno].ETC & (1 << 3)) == (1 << 3)){ mess += txt[10]; }
+				if((csv_item[itemno].ETC & (1 << 4)) == (1 << 4)){ mess += txt[11]; }
 				mess += ")";
 			}
 			if(csv_item[itemno].TYPE == 20 && csv_item[itemno].ETC != 0){
@@ -815,8 +814,8 @@ public class Data : MonoBehaviour {
 	}
 
 
+	static string ENG = string.Empty;	//table suffix of the language: "_en" English
 	public static void LoadEff_CSV(){
-		string ENG = string.Empty;
 
 		TextAsset tF = (Resources.Load("event_table"+ENG, typeof(TextAsset)) as TextAsset);
 		string[] lLines = tF.text.Split(new[] { "\n"[0] });
@@ -2141,7 +2140,11 @@ public class Data : MonoBehaviour {
 
 		yield return new WaitForSeconds(0.5f);
 		// Screenshot
+		#if UNITY_EDITOR || UNITY_STANDALONE
+		Application.CaptureScreenshot(imagePath);	//the editor and desktop save a bare name in the working folder
+		#else
 		Application.CaptureScreenshot(imageName);
+		#endif
 
 		float latency = 0.0f;
 		float latencyLimit = 2.0f;

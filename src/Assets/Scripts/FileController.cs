@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,6 +34,7 @@ public class FileController : MonoBehaviour {
 	{
 		if(PlayerPrefs.HasKey(prefKey)==false) return default(T);
 		BinaryFormatter binaryFormatter = new BinaryFormatter();
+		binaryFormatter.Binder = new SavedTypeBinder<T>();
 
 		string _serialized = PlayerPrefs.GetString(prefKey);
 
@@ -40,5 +42,13 @@ public class FileController : MonoBehaviour {
 
 		T memoryStreamObj = (T)binaryFormatter.Deserialize(memoryStream);
 		return memoryStreamObj;
+	}
+
+	//a save reads back only as the class that was saved
+	class SavedTypeBinder<T> : SerializationBinder {
+		public override Type BindToType(string assemblyName, string typeName){
+			if(typeName != typeof(T).FullName) throw new SerializationException("not a saved " + typeof(T).Name + ": " + typeName);
+			return typeof(T);
+		}
 	}
 }

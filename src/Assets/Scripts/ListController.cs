@@ -395,7 +395,7 @@ public class ListController : MonoBehaviour {
 		t_text.text = SetShopItemText(No);
 		if(Data.csv_item[No].TYPE>=100) {
 			//うお
-			max_count = 3;
+			max_count = (Data.sd.item[No]>=99&&Data.sd.item_Rank[No]>=10) ? 0 : 3;
 		}else{
 			//其の他の装備
 			if(Data.sd.item[No]!=0) {

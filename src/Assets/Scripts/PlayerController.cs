@@ -130,10 +130,10 @@ public class PlayerController : MonoBehaviour {
             // 時間が一定数たったら体力自動回復
             long nowsec = System.DateTime.Now.Ticks;
             int logsec = 900 / ((Data.sd.item[460]) + 3);
-            if ((nowsec - Data.sd.time) / (1000 * 1000) > logsec) {
+            if ((nowsec - Data.sd.time) / (10 * 1000 * 1000) > logsec) {
 
-                if (Data.sd.hp < MAXHP && Data.sd.etc[1] == 0) Data.AddHp((int)((nowsec - Data.sd.time) / (1000 * 1000) / logsec));
-                if (Data.sd.mp < MAXMP) Data.AddMp((int)((nowsec - Data.sd.time) / (1000 * 1000) / logsec));
+                if (Data.sd.hp < MAXHP && Data.sd.etc[1] == 0) Data.AddHp((int)((nowsec - Data.sd.time) / (10 * 1000 * 1000) / logsec));
+                if (Data.sd.mp < MAXMP) Data.AddMp((int)((nowsec - Data.sd.time) / (10 * 1000 * 1000) / logsec));
                 Data.sd.time = nowsec;
             }
 
@@ -519,7 +519,7 @@ public class PlayerController : MonoBehaviour {
         }
         
         if (nComboNum >= 3 && Data.sd.item[472] > 0) {
-            Data.item_HitUp += (nComboNum/3) + nComboNum * (Data.sd.item[472] * 20 / 100);
+            Data.item_HitUp += (nComboNum/3) + (nComboNum * Data.sd.item[472] * 20 / 100);
         }
         if (PowUpTime > 0 && PowUpType == 4 && Data.sd.item[477] > 0) {
             Data.item_HitUp += (1 + Data.sd.item[477] / 2);

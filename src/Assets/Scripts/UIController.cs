@@ -57,8 +57,8 @@ public class UIController : MonoBehaviour {
 	GameObject o_end;
 
 	void Awake () {
-		material_hutuu = new Material("Sprites-Default");
-		material_kasan = new Material("Sprites-Additive");
+		if(material_hutuu == null) material_hutuu = new Material(Shader.Find("Sprites/Default"));
+		if(material_kasan == null) material_kasan = new Material(Shader.Find("Particles/Additive"));
 		//window and ui sprites from the item sheet (placeholders)
 		Sprite[] sheet = Resources.LoadAll<Sprite>("item");
 		window_sprites = new Sprite[2];

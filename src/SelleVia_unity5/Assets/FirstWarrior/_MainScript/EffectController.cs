@@ -1445,7 +1445,7 @@ public class EffectController : MonoBehaviour {
 			
 			///移動値追加
 			if(movetype == EFF_MOVE.GOLD_GET ||movetype == EFF_MOVE.GEM_GET){
-				target_pos = Camera.main.transform.position + new Vector3 (1.6f, 3.6f, 0)*(Camera.main.transform.position.z/-4);
+				target_pos = Camera.main.transform.position + new Vector3 (movetype == EFF_MOVE.GEM_GET ? -1.6f : 1.6f, 3.6f, 0)*(Camera.main.transform.position.z/-4);
 				Vector3 aa=target_pos-transform.position;
 				aa.z=0;
 				float nk=aa.magnitude;
@@ -1732,6 +1732,7 @@ public class EffectController : MonoBehaviour {
 						case EFF_MOVE.MAHOUJIN:
 						case EFF_MOVE.MAHOUJIN_DOWN:
 						case EFF_MOVE.YAJIRUSI:
+						case EFF_MOVE.YAJIRUSI_DOWN:
 							if(movetype == EFF_MOVE.MAHOUJIN){
 								Data.playercontroller.move_vec=Data.playercontroller.move_vec.normalized*Data.playercontroller.speed;
 							}
