@@ -19,7 +19,7 @@ public class EffectController : MonoBehaviour {
 	public int		breakPow=100;	//ブロック破壊力
 	
 	public int		doMove;
-	public int		nNn;	//変更設定参照
+	public int		effNo;	//変更設定参照
 							
 	public int		chip_S;		//パターンスタート
 	public int		chip_E;		//パターンエンド
@@ -67,17 +67,16 @@ public class EffectController : MonoBehaviour {
 		}
 
 		//子供が親から発生する        ///初期化を親の影響出ないように注意（生成とは違うため）
-		if(oya.movetype == EFF_MOVE.CUSTOM && Data.eff[oya.nNn].special_03!=0)
+		if(oya.movetype == EFF_MOVE.CUSTOM && Data.eff[oya.effNo].special_03!=0)
 		{
-			int effnum=-Data.eff[oya.nNn].special_03;
+			int effnum=-Data.eff[oya.effNo].special_03;
 			int userid=oya.useID;
 			if(oya.FlagC(EffFlag.USE_PLAYER)){
 				userid = 100;
 			}
 
 			if(effnum > 0){
-				int	num=effnum;
-				Data.playercontroller.EnemyEffect(userid,num,0,transform.position,transform.localEulerAngles.z,1);
+				Data.playercontroller.EnemyEffect(userid,effnum,0,transform.position,transform.localEulerAngles.z,1);
 			}else{
 				SetEffect((EFF_MOVE)effnum,userid,transform.position,transform.localEulerAngles,transform.localScale);
 			}
@@ -266,7 +265,7 @@ public class EffectController : MonoBehaviour {
 			breakPow=100;	//ブロック破壊力
 		}
 		useID=userID;
-		nNn=0;
+		effNo=0;
 
 		Color color1=Color.white;
 
@@ -275,7 +274,7 @@ public class EffectController : MonoBehaviour {
 		if((int)move<=-1)
 		{
 			int	num=-(int)move;
-			nNn=num;
+			effNo=num;
 			move=movetype=EFF_MOVE.CUSTOM;	//カスタムに変更
 
 			//ポジションの初期化
@@ -315,14 +314,14 @@ public class EffectController : MonoBehaviour {
 					}
 				}
 				if(Data.eff[num].special_01==6){
-					int dg=UnityEngine.Random.Range(0,4);
-					if(dg==0){
+					int side=UnityEngine.Random.Range(0,4);
+					if(side==0){
 						pos=new Vector3(Data.STAGE_LEFT-0.5f,UnityEngine.Random.Range(Data.STAGE_UP-0.5f,Data.STAGE_DOWN+0.5f),0);
-					}if(dg==1){
+					}if(side==1){
 						pos=new Vector3(Data.STAGE_RIGHT+0.5f,UnityEngine.Random.Range(Data.STAGE_UP-0.5f,Data.STAGE_DOWN+0.5f),0);
-					}if(dg==2){
+					}if(side==2){
 						pos=new Vector3(UnityEngine.Random.Range(Data.STAGE_LEFT+0.5f,Data.STAGE_RIGHT-0.5f),Data.STAGE_UP+0.5f,0);
-					}if(dg==3){
+					}if(side==3){
 						pos=new Vector3(UnityEngine.Random.Range(Data.STAGE_LEFT+0.5f,Data.STAGE_RIGHT-0.5f),Data.STAGE_DOWN-0.5f,0);
 					}
 					Vector3 vec=pos-Camera.main.transform.position;
@@ -1313,21 +1312,21 @@ public class EffectController : MonoBehaviour {
 			}
 
 			//エフェクトごとの特殊処理
-			if(nNn!=0){
-				if(Data.eff[nNn].special_02!=0){	///個人移動特殊
-					if(Data.eff[nNn].special_02==1){		///円軌道に移動
-						pos_add=Quaternion.Euler (0, 0, Data.eff[nNn].m1*Time.deltaTime) * pos_add;
+			if(effNo!=0){
+				if(Data.eff[effNo].special_02!=0){	///個人移動特殊
+					if(Data.eff[effNo].special_02==1){		///円軌道に移動
+						pos_add=Quaternion.Euler (0, 0, Data.eff[effNo].m1*Time.deltaTime) * pos_add;
 					}
-					if(Data.eff[nNn].special_02==2){		///蛇のように移動
+					if(Data.eff[effNo].special_02==2){		///蛇のように移動
 						float rot_n=Mathf.Atan2(pos_add.y,pos_add.x)*Mathf.Rad2Deg-90;
-						Vector3 hebi=Quaternion.Euler (0, 0, rot_n) * new Vector3(Mathf.Sin(time*Data.eff[nNn].m2-30)*Data.eff[nNn].m1*Time.deltaTime, 0, 0);
+						Vector3 hebi=Quaternion.Euler (0, 0, rot_n) * new Vector3(Mathf.Sin(time*Data.eff[effNo].m2-30)*Data.eff[effNo].m1*Time.deltaTime, 0, 0);
 						transform.position+=hebi;
 					}
-					if(Data.eff[nNn].special_02==3){		///仰角移動
-						transform.position+=new Vector3( 0,-Data.eff[nNn].m1*Time.deltaTime*time,0);
+					if(Data.eff[effNo].special_02==3){		///仰角移動
+						transform.position+=new Vector3( 0,-Data.eff[effNo].m1*Time.deltaTime*time,0);
 					}
-					if(Data.eff[nNn].special_02==4){		///俯角移動
-						transform.position-=new Vector3( 0,-Data.eff[nNn].m1*Time.deltaTime*time,0);
+					if(Data.eff[effNo].special_02==4){		///俯角移動
+						transform.position-=new Vector3( 0,-Data.eff[effNo].m1*Time.deltaTime*time,0);
 					}
 				}
 
@@ -1381,7 +1380,7 @@ public class EffectController : MonoBehaviour {
 					pos_now.x=Data.STAGE_LEFT+0.1f;
 				}
 				if(flagX==-1 || flagY==-1){
-					Vector2 po2=(Vector2)pos_add;
+					Vector2 po2=pos_add;
 					po2.x*=flagX;
 					po2.y*=flagY;
 					pos_add=po2;
@@ -1393,8 +1392,8 @@ public class EffectController : MonoBehaviour {
 				}
 				//子供生成
 				if(flagX==-1 || flagY==-1){
-					if(nNn!=0 && FlagC(EffFlag.USE_CHILD)){
-						if(Data.eff[nNn].special_04==-1){
+					if(effNo!=0 && FlagC(EffFlag.USE_CHILD)){
+						if(Data.eff[effNo].special_04==-1){
 							pos_add=Vector3.zero;
 							time=lifetime-endtime;
 							Data.PlayEffectCld(this);
@@ -1409,25 +1408,25 @@ public class EffectController : MonoBehaviour {
 				//反射子供生成
 				//反射
 				Vector3 pos_now=transform.position;
-				bool flagX=false;	//結局1回でも反射したらもう親は死なせる
+				bool reflected=false;	//結局1回でも反射したらもう親は死なせる
 				if(pos_now.y>Data.STAGE_UP-0.2f){
-					flagX=true;
+					reflected=true;
 					pos_now.y=Data.STAGE_UP-0.2f;
 				}
 				if(pos_now.y < Data.STAGE_DOWN+0.2f){
-					flagX=true;
+					reflected=true;
 					pos_now.y=Data.STAGE_DOWN+0.2f;
 				}
 				if(pos_now.x>Data.STAGE_RIGHT-0.2f){
-					flagX=true;
+					reflected=true;
 					pos_now.x=Data.STAGE_RIGHT-0.2f;
 				}
 				if(pos_now.x< Data.STAGE_LEFT+0.2f){
-					flagX=true;
+					reflected=true;
 					pos_now.x=Data.STAGE_LEFT+0.2f;
 				}
 
-				if(flagX){
+				if(reflected){
 					pos_add=Vector3.zero;
 					time=lifetime-endtime;
 					Data.PlayEffectCld(this);
@@ -1446,17 +1445,17 @@ public class EffectController : MonoBehaviour {
 			///移動値追加
 			if(movetype == EFF_MOVE.GOLD_GET ||movetype == EFF_MOVE.GEM_GET){
 				target_pos = Camera.main.transform.position + new Vector3 (movetype == EFF_MOVE.GEM_GET ? -1.6f : 1.6f, 3.6f, 0)*(Camera.main.transform.position.z/-4);
-				Vector3 aa=target_pos-transform.position;
-				aa.z=0;
-				float nk=aa.magnitude;
-				pos_add=aa.normalized*(4.0f*nk*time+1.0f);
+				Vector3 toTarget=target_pos-transform.position;
+				toTarget.z=0;
+				float dist=toTarget.magnitude;
+				pos_add=toTarget.normalized*(4.0f*dist*time+1.0f);
 				
 			}
 
 			///ターゲット追尾
 			if(FlagC(EffFlag.USE_TARGET)){
 
-				if(nNn!=0 && Data.eff[nNn].special_02==12){	///こちらも追尾
+				if(effNo!=0 && Data.eff[effNo].special_02==12){	///こちらも追尾
 					if(FlagC(EffFlag.USE_PLAYER)){
 						target_pos=Data.PlayerTarget;
 					}else{
@@ -1466,44 +1465,43 @@ public class EffectController : MonoBehaviour {
 				}
 			
 				if(chip_S!=-1){	///弓矢スケール変化
-					Vector3 pp=target_pos-transform.position;
-					float nk=Mathf.Atan2(pp.y,pp.x)*Mathf.Rad2Deg;
+					Vector3 toTarget=target_pos-transform.position;
+					float angle=Mathf.Atan2(toTarget.y,toTarget.x)*Mathf.Rad2Deg;
 					
-					float rot=Mathf.LerpAngle(transform.eulerAngles.z,nk,(3.0f*Time.deltaTime*5.0f*time));
+					float rot=Mathf.LerpAngle(transform.eulerAngles.z,angle,(3.0f*Time.deltaTime*5.0f*time));
 					transform.eulerAngles=new Vector3(0,0,rot);
 					pos_add=Quaternion.Euler(0,0,rot) * new Vector3(pos_add.magnitude,0,0);
-					if(pp.sqrMagnitude<1.0f){
+					if(toTarget.sqrMagnitude<1.0f){
 						flag&=~EffFlag.USE_TARGET;
 					}
 
 				}else if(time>0.3f){	///投擲系
 					
-					Vector3 pp=target_pos-transform.position;
-					float nk=Mathf.Atan2(pp.y,pp.x)*Mathf.Rad2Deg;
-					float nnn=nk;
+					Vector3 toTarget=target_pos-transform.position;
+					float angle=Mathf.Atan2(toTarget.y,toTarget.x)*Mathf.Rad2Deg;
 					
-					transform.eulerAngles=new Vector3(0,0,nnn+225);
-					pos_add=Quaternion.Euler (0, 0, nnn) * new Vector3(pos_add.magnitude,0,0)*2;
+					transform.eulerAngles=new Vector3(0,0,angle+225);
+					pos_add=Quaternion.Euler (0, 0, angle) * new Vector3(pos_add.magnitude,0,0)*2;
 					flag&=~EffFlag.USE_TARGET;
 				}
 			}
 			else if(movetype == EFF_MOVE.CAT_ATTACK){
 
-				float nk=Mathf.Atan2(pos_add.y,pos_add.x)*Mathf.Rad2Deg+90;
-				float rot=Mathf.LerpAngle(transform.eulerAngles.z,nk,(5*Time.deltaTime));
+				float angle=Mathf.Atan2(pos_add.y,pos_add.x)*Mathf.Rad2Deg+90;
+				float rot=Mathf.LerpAngle(transform.eulerAngles.z,angle,(5*Time.deltaTime));
 				transform.eulerAngles=new Vector3(0,0,rot);
 			}
 
 			///もう一つの進行方向向き
 			if(FlagC(EffFlag.USE_ROT_FLONT)){ 
 				if(old_pos != Vector3.zero){
-					Vector3 pp=old_pos-transform.position;
-					float nk=Mathf.Atan2(pp.y,pp.x)*Mathf.Rad2Deg;
+					Vector3 toOld=old_pos-transform.position;
+					float angle=Mathf.Atan2(toOld.y,toOld.x)*Mathf.Rad2Deg;
 					if(movetype == EFF_MOVE.SWORD_THROW){	///飛距離方向に合わせるから回す
-						nk+=-90.0f;
+						angle+=-90.0f;
 					}
 
-					transform.eulerAngles=new Vector3(0,0,nk);
+					transform.eulerAngles=new Vector3(0,0,angle);
 				}
 				old_pos=transform.position;
 			}
@@ -1533,15 +1531,15 @@ public class EffectController : MonoBehaviour {
 								}
 
 								if(breakNum2>breakNum){
-									int hitFlag=0;
+									int hitNum=0;
 									if(FlagC(EffFlag.USE_LINEHIT)){
-										Vector2 aa=Quaternion.Euler (0, 0,transform.eulerAngles.z) * new Vector3(transform.localScale.x*0.3f,0 ,0);
-										hitFlag=Data.Enemy[a].BlockBreakLine((Vector2)transform.position+aa,(Vector2)transform.position-aa,0.1f+transform.lossyScale.y*0.7f,breakNum2-breakNum);
+										Vector2 half=Quaternion.Euler (0, 0,transform.eulerAngles.z) * new Vector3(transform.localScale.x*0.3f,0 ,0);
+										hitNum=Data.Enemy[a].BlockBreakLine((Vector2)transform.position+half,(Vector2)transform.position-half,0.1f+transform.lossyScale.y*0.7f,breakNum2-breakNum);
 									}else{
-										hitFlag=Data.Enemy[a].BlockBreak(transform.position,disa,breakNum2-breakNum);
+										hitNum=Data.Enemy[a].BlockBreak(transform.position,disa,breakNum2-breakNum);
 									}
 
-									if(hitFlag!=0){
+									if(hitNum!=0){
 										if(Data.en[Data.Enemy[a].ID].FLAG==3){	//金属なので弾く
 											float rot=transform.eulerAngles.z+180;
 											transform.eulerAngles=new Vector3(0,0,rot);
@@ -1564,9 +1562,9 @@ public class EffectController : MonoBehaviour {
 										||Data.en[Data.Enemy[a].ID].FLAG==3){
 											Sound.PlaySe( "miss",-1);
 										}
-										breakNum+=hitFlag;
+										breakNum+=hitNum;
 										if(FlagC(EffFlag.USE_CHILD)){
-											if(Data.eff[nNn].special_04==-1){
+											if(Data.eff[effNo].special_04==-1){
 												pos_add=Vector3.zero;
 												time=lifetime-endtime;
 												Data.PlayEffectCld(this);
@@ -1652,11 +1650,11 @@ public class EffectController : MonoBehaviour {
 						}else if(Data.playercontroller.muteki_time<=0){
 
 							if(FlagC(EffFlag.USE_LINEHIT)){
-								Vector2 aa=Quaternion.Euler (0, 0,transform.eulerAngles.z) * new Vector3(transform.localScale.x*0.3f,0 ,0);
+								Vector2 half=Quaternion.Euler (0, 0,transform.eulerAngles.z) * new Vector3(transform.localScale.x*0.3f,0 ,0);
 								if(0.1f+transform.lossyScale.y*0.7f
 									> Data.LineDistance(
-										(Vector2)transform.position+aa,
-										(Vector2)transform.position-aa,
+										(Vector2)transform.position+half,
+										(Vector2)transform.position-half,
 										Data.playercontroller.pos)
 										){
 									Data.playercontroller.damage(Data.Enemy[useID].DamageNum);
@@ -1813,7 +1811,7 @@ public class EffectController : MonoBehaviour {
 		starttime=0f;
 		time2=0;
 		flag=EffFlag.NONE;
-		nNn=0;
+		effNo=0;
 		
 		//終わりの場合
 		gameObject.SetActive(false);
