@@ -1696,9 +1696,9 @@ public class EventRoot : MonoBehaviour
 	{
 		if (Data.csv_ev [no].SET_FLAG != 0) {
 			if (Data.csv_ev [no].SET_FLAG < 0)
-				Data.SetFlag (8192 - Data.csv_ev [no].SET_FLAG);
+				Data.SetFlag (Data.EVENT_FLAG - Data.csv_ev [no].SET_FLAG);
 			else
-				Data.SetFlag (8192 + Data.csv_ev [no].SET_FLAG);
+				Data.SetFlag (Data.EVENT_FLAG + Data.csv_ev [no].SET_FLAG);
 		}
 	}
 	
@@ -1706,9 +1706,9 @@ public class EventRoot : MonoBehaviour
 	{
 		//セットするフラグがあるのに、なっていたら
 		//取得するフラグがあるのに、なってなかったら
-		if ((Data.csv_ev [no].SET_FLAG > 0 && Data.GetFlag (8192 + Data.csv_ev [no].SET_FLAG) == 1) ||
-			(Data.csv_ev [no].GET_FLAG > 0 && Data.GetFlag (8192 + Data.csv_ev [no].GET_FLAG) == 0) ||
-			(Data.csv_ev [no].GET_FLAG < 0 && Data.GetFlag (8192 - Data.csv_ev [no].GET_FLAG) == 1)) {
+		if ((Data.csv_ev [no].SET_FLAG > 0 && Data.GetFlag (Data.EVENT_FLAG + Data.csv_ev [no].SET_FLAG) == 1) ||
+			(Data.csv_ev [no].GET_FLAG > 0 && Data.GetFlag (Data.EVENT_FLAG + Data.csv_ev [no].GET_FLAG) == 0) ||
+			(Data.csv_ev [no].GET_FLAG < 0 && Data.GetFlag (Data.EVENT_FLAG - Data.csv_ev [no].GET_FLAG) == 1)) {
 			return true;
 		}
 		return false;
@@ -1842,7 +1842,7 @@ public class EventRoot : MonoBehaviour
 				//貼り紙
 				} else if (Data.csv_ev [i].TYPE == 'C') {
 					int no = Data.mapdata.layer2_old.Get (Data.csv_ev [i].X_CHIP, Data.csv_ev [i].Y_PER) - 448;
-					if (Data.GetFlag (8192 + no + 100) == 0) {
+					if (Data.GetFlag (Data.EVENT_FLAG + no + 100) == 0) {
 						Data.mapdata.layer2.Set (Data.csv_ev [i].X_CHIP, Data.csv_ev [i].Y_PER, 354);	
 					}
 				}
@@ -1867,7 +1867,7 @@ public class EventRoot : MonoBehaviour
 					//動くイヴァントオブジェクト
 					if (Data.csv_ev [i].GET_FLAG > 0 && Data.csv_ev [i].SET_FLAG > 0) {
 						//セットするフラグがあるのに、なっていたら
-						if (Data.GetFlag (8192 + Data.csv_ev [i].GET_FLAG) == 1) {
+						if (Data.GetFlag (Data.EVENT_FLAG + Data.csv_ev [i].GET_FLAG) == 1) {
 							Data.ResetFlag (Data.csv_ev [i].X_CHIP + Data.csv_ev [i].Y_PER * 64);
 						}
 					}

@@ -12,7 +12,7 @@ public class Data : MonoBehaviour {
 	public  const int    MAP_X = 64;
 	public  const int    MAP_Y = 64;
 	public  const int    MAP_SIZE = MAP_X*MAP_Y;
-	public  const int    FFF = (MAP_X*MAP_Y)*2;
+	public  const int    EVENT_FLAG = (MAP_X*MAP_Y)*2;
 	public  const int    FLAG_MAX = (MAP_X*MAP_Y)*2+256;
 	public  const int    CHIP_SIZE = 16;
 	public  const int    PARTS_NUM = 32;
@@ -256,11 +256,7 @@ public class Data : MonoBehaviour {
 		PlayerPrefs.Save();
 	}
 	public static SaveData load(){
-		SaveData sd = FileController.Load<Data.SaveData>("sd_01");
-		if(sd != null){
-			return sd;
-		}
-		return null;
+		return FileController.Load<Data.SaveData>("sd_01");
 	}
 
 
@@ -276,8 +272,8 @@ public class Data : MonoBehaviour {
 			Data.sd.UraWalk = new int[32];
 			Data.sd.equip = new int[8,4];
 			Data.sd.equip_pos = new byte[8,4];
-			Data.sd.etc = new byte[PARTS_NUM];
-			Data.sd.etc_int = new int[CHIP_SIZE];
+			Data.sd.etc = new byte[32];
+			Data.sd.etc_int = new int[16];
 
 			Data.sd.etc[20] = 5;
 			Data.sd.etc[21] = 5;
@@ -399,8 +395,8 @@ public class Data : MonoBehaviour {
 		playercontroller = player.GetComponent<PlayerController>();
 
 		for(int k = 0;k < PARTS_NUM; k++){
-			GameObject effobj = MonoBehaviour.Instantiate(PartsPrefab) as GameObject;
-			parts[k] = effobj.GetComponent<PartsMove>();
+			GameObject partsobj = MonoBehaviour.Instantiate(PartsPrefab) as GameObject;
+			parts[k] = partsobj.GetComponent<PartsMove>();
 		}
 
 
@@ -412,7 +408,7 @@ public class Data : MonoBehaviour {
 
 		Enemy = new BlockRoot[8];
 
-		EQ_EXP = new byte[]{2,10,10,MAP_NUM_Y,20,25,30};
+		EQ_EXP = new byte[]{2,10,10,15,20,25,30};
 
 		EQ_EXP2 = new byte[]{
 			(byte)(EQ_EXP[0]+EQ_EXP[1]),
@@ -680,7 +676,7 @@ public class Data : MonoBehaviour {
 
 			if(Data.sd.etc[0x1] != 0){
 				if(Data.sd.etc[0] != 0 || GetFlag(8347) == 1){
-					eventroot.DirectEvent(Data.PARTS_NUM);
+					eventroot.DirectEvent(32);
 				}else{
 					eventroot.DirectEvent(25);
 				}

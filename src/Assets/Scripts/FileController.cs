@@ -40,8 +40,7 @@ public class FileController : MonoBehaviour {
 
 		MemoryStream memoryStream = new MemoryStream(Convert.FromBase64String(_serialized));
 
-		T memoryStreamObj = (T)binaryFormatter.Deserialize(memoryStream);
-		return memoryStreamObj;
+		return (T)binaryFormatter.Deserialize(memoryStream);
 	}
 
 	//a save reads back only as the class that was saved
