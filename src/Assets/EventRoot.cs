@@ -90,8 +90,7 @@ public class EventRoot : MonoBehaviour
 				
 												Data.getgold = Data.getgold * (10 + rate) / 10;
 												LastMess = LastMess + Data.getgold + Data.txt[21];
-												string temp = LastMess;
-												LastMess = temp + " (×1." + rate + ") ";
+												LastMess = LastMess + " (×1." + rate + ") ";
 										}else{
 												LastMess = LastMess + Data.getgold + Data.txt[22]; 
 										}
@@ -252,19 +251,19 @@ public class EventRoot : MonoBehaviour
 
 										if (battle_num_max != -1) {
 												if (Data.sd.etc[1] != 0) {
-														if (Data.GetFlag (Data.PosX + Data.PosY * 64 + 4096) == 0) {
+														if (Data.GetFlag (Data.PosX + Data.PosY * Data.MAP_X + Data.MAP_SIZE) == 0) {
 																//ウラ探検家のスコア
 																Data.sd.etc_int [0] += 1;
 																if (Data.sd.etc_int [0] > Data.sd.UraWalk [Data.sd.etc [1]])
 																		Data.sd.UraWalk [Data.sd.etc [1]] = Data.sd.etc_int [0];
-																Data.SetFlag (Data.PosX + Data.PosY * 64 + 4096);
+																Data.SetFlag (Data.PosX + Data.PosY * Data.MAP_X + Data.MAP_SIZE);
 														}
 
 												} else {
 														//移動カウント
-														if (Data.GetFlag (Data.PosX + Data.PosY * 64) == 0) {
+														if (Data.GetFlag (Data.PosX + Data.PosY * Data.MAP_X) == 0) {
 																Data.sd.move_num += 1;
-																Data.SetFlag (Data.PosX + Data.PosY * 64);
+																Data.SetFlag (Data.PosX + Data.PosY * Data.MAP_X);
 														}
 												}
 
@@ -598,8 +597,8 @@ public class EventRoot : MonoBehaviour
 						case 31:
 								//コンティニュー回復
 								money = GoldRate () * 8;
-								if (Data.sd.item [467] > 0) {
-										int temp = Data.sd.item [467];
+								if (Data.sd.item [Data.i_INF_SHOP1] > 0) {
+										int temp = Data.sd.item [Data.i_INF_SHOP1];
 										if (temp > 35)
 												temp = 35;
 										money = money * (100-temp*2)/100;
@@ -617,9 +616,9 @@ public class EventRoot : MonoBehaviour
 								break;
 						case 32:
 								//ウラ探検家
-								for (int i2 = 0; i2 < 4096; i2++) {
-										if (Data.mapdata.layer2.Get (i2 % 64, i2 / 64) != 389) {
-												Data.ResetFlag (4096 + i2);
+								for (int i2 = 0; i2 < Data.MAP_SIZE; i2++) {
+										if (Data.mapdata.layer2.Get (i2 % Data.MAP_X, i2 / Data.MAP_X) != 389) {
+												Data.ResetFlag (Data.MAP_SIZE + i2);
 										}
 								}
 				
@@ -880,7 +879,7 @@ public class EventRoot : MonoBehaviour
 				}
 			}
 			//看板とUVO
-			if (Data.GetFlag (Data.PosX + Data.PosY * 64) == 0) {
+			if (Data.GetFlag (Data.PosX + Data.PosY * Data.MAP_X) == 0) {
 				Data.playercontroller.time = 0.8f;
 			}
 
@@ -983,10 +982,10 @@ public class EventRoot : MonoBehaviour
 								//壁貼りボス検査
 								bool boss = true;
 								int place3 = 0;
-								for (int i = 0; i < 4096; i++) {
-										place3 = Data.mapdata.layer2_old.Get (i % 64, i / 64) - 448;
-										if (place3 == pp && Data.GetFlag (i) == 0 && Data.GetFlag (i + 4096) == 0) {
-												if (Data.PosX != i % 64 || Data.PosY != i / 64) {
+								for (int i = 0; i < Data.MAP_SIZE; i++) {
+										place3 = Data.mapdata.layer2_old.Get (i % Data.MAP_X, i / Data.MAP_X) - 448;
+										if (place3 == pp && Data.GetFlag (i) == 0 && Data.GetFlag (i + Data.MAP_SIZE) == 0) {
+												if (Data.PosX != i % Data.MAP_X || Data.PosY != i / Data.MAP_X) {
 														boss = false;
 														break;
 												}
@@ -1011,7 +1010,7 @@ public class EventRoot : MonoBehaviour
 						} else if (place2 == 418) {
 								Vector3 pos = new Vector3 (Data.PosX * 16, Data.PosY * -16, 0);
 								if (place2 == 418)
-										pp = GoldRate () * 4 * (100 + Data.sd.item [466] * 2) / 100;
+										pp = GoldRate () * 4 * (100 + Data.sd.item [Data.i_MAP_BOX] * 2) / 100;
 
 								Data.sd.gold += (uint)pp;
 								Data.ui.SetCoin ();
@@ -1022,11 +1021,11 @@ public class EventRoot : MonoBehaviour
 								Data.playercontroller.time = 0.75f;
 						} else if (place2 == 424) {
 								Vector3 pos = new Vector3 (Data.PosX * 16, Data.PosY * -16, 0);
-								Data.effectroot.PlayEff_Bounsu (pos, (int)place2);
+								Data.effectroot.PlayEff_Bounsu (pos, place2);
 
 								pp = Data.sd.maxhp / 6;
-								if (Data.sd.item [464] != 0)
-										pp += Data.sd.item [464] * 2;
+								if (Data.sd.item [Data.i_MAP_HP] != 0)
+										pp += Data.sd.item [Data.i_MAP_HP] * 2;
 
 								Data.AddHp (pp);
 
@@ -1036,11 +1035,11 @@ public class EventRoot : MonoBehaviour
 								Sound.PlaySe ("heal", -1);
 						} else if (place2 == 423) {
 								Vector3 pos = new Vector3 (Data.PosX * 16, Data.PosY * -16, 0);
-								Data.effectroot.PlayEff_Bounsu (pos, (int)place2);
+								Data.effectroot.PlayEff_Bounsu (pos, place2);
 
 								pp = Data.sd.maxmp / 4;
-								if (Data.sd.item [465] != 0)
-										pp += Data.sd.item [465] * 2;
+								if (Data.sd.item [Data.i_MAP_MP] != 0)
+										pp += Data.sd.item [Data.i_MAP_MP] * 2;
 
 								Data.AddMp (pp);
 								string mess = Data.txt[59] + pp + Data.txt[60];
@@ -1065,7 +1064,7 @@ public class EventRoot : MonoBehaviour
 						//多重マップ
 						if (place2 == 390) {
 								place2 = Data.mapdata.layer2_old.Get (Data.PosX, Data.PosY);
-								place2 = (short)UnityEngine.Random.Range (449, (int)place2);
+								place2 = (short)UnityEngine.Random.Range (449, place2);
 				
 								battle_num_max = 0;
 								for (int i = 0; i < Data.csv_ev.Length; i++) {
@@ -1085,7 +1084,7 @@ public class EventRoot : MonoBehaviour
 						if (place2 == 392) {
 								place2 = Data.mapdata.layer2_old.Get (Data.PosX, Data.PosY);
 								Enemy_Rank = ((byte)((place2 - 448) * 2));
-								place2 = (short)UnityEngine.Random.Range (449, (int)place2);
+								place2 = (short)UnityEngine.Random.Range (449, place2);
 								mugen_town_no = UnityEngine.Random.Range (1, 5);
 								num += 100;
 						}
@@ -1320,8 +1319,6 @@ public class EventRoot : MonoBehaviour
 			
 			//背景スプライト
 			int place = (1 + Data.mapdata.layer.Get (Data.PosX, Data.PosY) % 32) / 2;
-			short place2 = Data.mapdata.layer2.Get (Data.PosX, Data.PosY);
-			place2--;
 			if (battle_num_max > 0) {
 				//何かのイヴァント対応
 				place = 10;
@@ -1399,8 +1396,8 @@ public class EventRoot : MonoBehaviour
 				switch (mess [1]) {
 				case '0':
 						res = GoldRate () * 8;
-						if (Data.sd.item [467] > 0) {
-								int temp = Data.sd.item [467];
+						if (Data.sd.item [Data.i_INF_SHOP1] > 0) {
+								int temp = Data.sd.item [Data.i_INF_SHOP1];
 								if (temp > 35)
 										temp = 35;
 								res = res * (100-temp*2)/100;
@@ -1459,8 +1456,8 @@ public class EventRoot : MonoBehaviour
 					next_ok = false;
 					
 					if (Data.csv_ev [no].ZOOM == 99) {
-						Data.SetFlag (Data.PosX + Data.PosY * 64);
-						Data.SetFlag (Data.PosX + Data.PosY * 64 + 4096);
+						Data.SetFlag (Data.PosX + Data.PosY * Data.MAP_X);
+						Data.SetFlag (Data.PosX + Data.PosY * Data.MAP_X + Data.MAP_SIZE);
 						Data.SetFlag (8346);
 						Data.save ();
 						Application.Quit ();
@@ -1794,8 +1791,8 @@ public class EventRoot : MonoBehaviour
 
 		//実行順に元の値にリセット
 		UnityEngine.Random.seed = Data.sd.randam_seed;
-		for (PosX = 0; PosX < 64; PosX++) {
-			for (PosY = 0; PosY < 64; PosY++) {
+		for (PosX = 0; PosX < Data.MAP_X; PosX++) {
+			for (PosY = 0; PosY < Data.MAP_Y; PosY++) {
 				Data.mapdata.layer2.Set (PosX, PosY, Data.mapdata.layer2_old.Get (PosX, PosY));
 			}
 		}
@@ -1825,7 +1822,7 @@ public class EventRoot : MonoBehaviour
 				
 				//カベ破って壊し
 				if (Data.csv_ev [i].TYPE == 'E') {
-					if(Data.GetFlag(Data.csv_ev [i].X_CHIP + Data.csv_ev [i].Y_PER * 64) != 1){
+					if(Data.GetFlag(Data.csv_ev [i].X_CHIP + Data.csv_ev [i].Y_PER * Data.MAP_X) != 1){
 						Data.mapdata.layer2.Set (Data.csv_ev [i].X_CHIP, Data.csv_ev [i].Y_PER, 387);
 					}
 				//坑
@@ -1860,7 +1857,7 @@ public class EventRoot : MonoBehaviour
 						Data.mapdata.layer2.Set (Data.csv_ev [i].X_CHIP, Data.csv_ev [i].Y_PER, 391);					
 				//リーダーと宝箱にもう2回目のカチっとを防止
 				} else if (Data.csv_ev [i].TYPE == 'B') {
-					if(Data.GetFlag(Data.csv_ev [i].X_CHIP + Data.csv_ev [i].Y_PER * 64) != 1){
+					if(Data.GetFlag(Data.csv_ev [i].X_CHIP + Data.csv_ev [i].Y_PER * Data.MAP_X) != 1){
 						Data.mapdata.layer2.Set (Data.csv_ev [i].X_CHIP, Data.csv_ev [i].Y_PER, 419);
 					}
 				} else if (Data.csv_ev [i].TYPE == 't') {
@@ -1868,7 +1865,7 @@ public class EventRoot : MonoBehaviour
 					if (Data.csv_ev [i].GET_FLAG > 0 && Data.csv_ev [i].SET_FLAG > 0) {
 						//セットするフラグがあるのに、なっていたら
 						if (Data.GetFlag (Data.EVENT_FLAG + Data.csv_ev [i].GET_FLAG) == 1) {
-							Data.ResetFlag (Data.csv_ev [i].X_CHIP + Data.csv_ev [i].Y_PER * 64);
+							Data.ResetFlag (Data.csv_ev [i].X_CHIP + Data.csv_ev [i].Y_PER * Data.MAP_X);
 						}
 					}
 					
@@ -1876,7 +1873,7 @@ public class EventRoot : MonoBehaviour
 						//坑
 						//瞬間移動にも反応させる
 						if (Data.mapdata.layer2.Get (Data.csv_ev [i].X_CHIP, Data.csv_ev [i].Y_PER) >= 448 || Data.mapdata.layer2.Get (Data.csv_ev [i].X_CHIP, Data.csv_ev [i].Y_PER) == 0) {
-							if(Data.GetFlag(Data.csv_ev [i].X_CHIP + Data.csv_ev [i].Y_PER * 64) != 1){
+							if(Data.GetFlag(Data.csv_ev [i].X_CHIP + Data.csv_ev [i].Y_PER * Data.MAP_X) != 1){
 								Data.mapdata.layer2.Set (Data.csv_ev [i].X_CHIP, Data.csv_ev [i].Y_PER, 385);	
 							}
 						}
@@ -1904,7 +1901,7 @@ public class EventRoot : MonoBehaviour
 							
 							int ran = UnityEngine.Random.Range (0, 1000);
 							
-							if (Data.GetFlag (PosX + PosY * 64) == 0) {
+							if (Data.GetFlag (PosX + PosY * Data.MAP_X) == 0) {
 								//ハマった時用の回復場所
 								if (ran < (150)) {
 									Data.mapdata.layer2.Set (PosX, PosY, 424);
@@ -1938,7 +1935,7 @@ public class EventRoot : MonoBehaviour
 					} else {
 						
 						//雑魚フィールドならば
-						if (Data.mapdata.layer2.Get (PosX, PosY) >= (448 - 1) && Data.mapdata.layer2.Get (PosX, PosY) < (471 - 1) && Data.GetFlag (PosX + PosY * 64) == 0) {
+						if (Data.mapdata.layer2.Get (PosX, PosY) >= (448 - 1) && Data.mapdata.layer2.Get (PosX, PosY) < (471 - 1) && Data.GetFlag (PosX + PosY * Data.MAP_X) == 0) {
 							if (Data.mapdata.layer2.Get (PosX, PosY) <= (448 - 1) + 3) {
 								Data.mapdata.layer2.Set (PosX, PosY, 386);
 							} else {
@@ -1964,7 +1961,7 @@ public class EventRoot : MonoBehaviour
 				if ((Data.mapdata.layer.Get (PosX, PosY) - 1) % 32 < 18) {
 					//雑魚フィールドならば
 					if (Data.mapdata.layer2.Get (PosX, PosY) >= (448 - 1) && Data.mapdata.layer2.Get (PosX, PosY) < (471 - 1)) {
-						if(Data.GetFlag(4096+PosX + PosY * 64) == 0){
+						if(Data.GetFlag(Data.MAP_SIZE+PosX + PosY * Data.MAP_X) == 0){
 							if (Data.mapdata.layer2.Get (PosX, PosY) <= (448 - 1) + 3) {
 								Data.mapdata.layer2.Set (PosX, PosY, 386);
 							} else {
@@ -2037,7 +2034,7 @@ public class EventRoot : MonoBehaviour
 				Vector3 pos = new Vector3 (Data.PosX * 16, Data.PosY * -16, 0);
 				long cat_time = 300;
 				long cat_cnt = (((System.DateTime.Now.Ticks - Data.sd.neko_time) / System.TimeSpan.TicksPerSecond)/cat_time+1);
-				long num = cat_cnt * GoldRate () * (100 + Data.sd.item [469] * 5) / 1500 + 1;	
+				long num = cat_cnt * GoldRate () * (100 + Data.sd.item [Data.i_BONUS1] * 5) / 1500 + 1;	
 
 				if(num > 500000){
 					num =  500000;	
@@ -2061,8 +2058,7 @@ public class EventRoot : MonoBehaviour
 			//普通の宿屋
 			} else {
 				Vector3 pos = new Vector3 (Data.PosX * 16, Data.PosY * -16, 0);
-				int num = 0;
-				num = GoldRate () * 6  * (100 + Data.sd.item [470] * 5) / 100;
+				int num = GoldRate () * 6  * (100 + Data.sd.item [Data.i_BONUS2] * 5) / 100;
 				Data.sd.sub_time = System.DateTime.Now.Ticks;
 				Data.sd.gold += (uint)num;
 				Data.ui.SetCoin ();
@@ -2086,16 +2082,16 @@ public class EventRoot : MonoBehaviour
 			
 			Data.save ();
 		} else if (Data.is_shop || Data.is_quest) {
-			int  i = GoldRate ()*8;
-			if (Data.sd.item [467] > 0) {
-				int temp = Data.sd.item [467];
+			int  price = GoldRate ()*8;
+			if (Data.sd.item [Data.i_INF_SHOP1] > 0) {
+				int temp = Data.sd.item [Data.i_INF_SHOP1];
 				if (temp > 35)
 					temp = 35;
-				i = i * (100-temp*2)/100;
+				price = price * (100-temp*2)/100;
 			}
 
-			if (i > Data.sd.gold) {
-				Data.ui.SetMessage (Data.txt[74]+i+Data.txt[75], -1);
+			if (price > Data.sd.gold) {
+				Data.ui.SetMessage (Data.txt[74]+price+Data.txt[75], -1);
 			} else {
 				Data.eventroot.DirectEvent (2);
 			}
@@ -2142,7 +2138,7 @@ public class EventRoot : MonoBehaviour
 		if (CheckFlag (i))
 			return false;
 
-		if (Data.sd.etc[0] != 0 || Data.GetFlag (Data.csv_ev[i].X_CHIP + Data.csv_ev[i].Y_PER*64) == 1) {
+		if (Data.sd.etc[0] != 0 || Data.GetFlag (Data.csv_ev[i].X_CHIP + Data.csv_ev[i].Y_PER*Data.MAP_X) == 1) {
 			return true;
 		}
 		

@@ -126,7 +126,7 @@ public class BlockRoot : MonoBehaviour {
 		BleakNumMax2 = 2 + (int)( 20 * Data.playercontroller.Int / ArmerRate );
 		DamageNum   = 1 + Data.en[ID].STR * LV / 20 - Data.playercontroller.Def / 20;
 		CoinNum			= ((1+(int) Mathf.Pow( (3+LV ), 1.5f )) *10);
-		CoinNum = CoinNum * (40 + Data.sd.item [456]) / 40;
+		CoinNum = CoinNum * (40 + Data.sd.item [Data.i_DOT_GOLD]) / 40;
 		if (DamageNum <= 0)
 			DamageNum = 1;
 		if (Data.sd.etc [1] != 0) 

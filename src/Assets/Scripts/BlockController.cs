@@ -287,21 +287,21 @@ public class BlockController : MonoBehaviour
                             if (colorType == 2)
                             {
                                 Data.effectroot.PlayEff_Bounsu(Data.playercontroller.pos, 423);
-                                int f_mp = 1 + Data.sd.item[458];
+                                int f_mp = 1 + Data.sd.item[Data.i_DOT_MP];
                                 Data.AddMp(f_mp);
                                 Sound.PlaySe("heal");
                             }
                             else if (colorType == 3)
                             {
                                 Data.effectroot.PlayEff_Bounsu(Data.playercontroller.pos, 424);
-                                int f_hp = 1 + Data.sd.item[457];
+                                int f_hp = 1 + Data.sd.item[Data.i_DOT_HP];
                                 Data.AddHp(f_hp);
                                 Sound.PlaySe("heal");
                             }
                             else if (colorType == 4)
                             {
                                 Data.effectroot.PlayEff_Bounsu(Data.playercontroller.pos, 999);
-                                int f_sp = 200 + Data.sd.item[459] * 10;
+                                int f_sp = 200 + Data.sd.item[Data.i_DOT_POW] * 10;
                                 Data.AddSp(f_sp);
                                 Sound.PlaySe("heal");
                             }
@@ -552,16 +552,16 @@ public class BlockController : MonoBehaviour
             mySpriteRenderer.enabled = true;
 
             if (Data.playercontroller.nComboNum >= 5 &&
-                Data.sd.item[473] > 0)
+                Data.sd.item[Data.i_HIT_DOT] > 0)
             {
-                f_per += (Data.playercontroller.nComboNum * (10 + Data.sd.item[473])) / 100 + 1;
+                f_per += (Data.playercontroller.nComboNum * (10 + Data.sd.item[Data.i_HIT_DOT])) / 100 + 1;
             }
 
             if (Data.playercontroller.PowUpTime > 0 &&
                 Data.playercontroller.PowUpType == 4 &&
-                Data.sd.item[478] > 0)
+                Data.sd.item[Data.i_BST_DOT] > 0)
             {
-                f_per += Data.sd.item[478];
+                f_per += Data.sd.item[Data.i_BST_DOT];
             }
             Data.PlayEffectBlockBlack(transform.position, 0.0f, 0.3f, mySpriteRenderer.color);
             if (block_root.isbig != 0)
@@ -570,7 +570,7 @@ public class BlockController : MonoBehaviour
             }
 
             //コイン
-            if (Random.Range(0, 100) < (f_per + Data.sd.item[468]) && Data.eventroot.battle_num_max != 99)
+            if (Random.Range(0, 100) < (f_per + Data.sd.item[Data.i_UP_DOT]) && Data.eventroot.battle_num_max != 99)
             {
                 type = Block.TYPE.COIN;
                 mySpriteRenderer.sprite = Data.sprites[0];

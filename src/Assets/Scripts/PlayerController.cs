@@ -129,7 +129,7 @@ public class PlayerController : MonoBehaviour {
 
             // 時間が一定数たったら体力自動回復
             long nowsec = System.DateTime.Now.Ticks;
-            int logsec = 900 / ((Data.sd.item[460]) + 3);
+            int logsec = 900 / ((Data.sd.item[Data.i_TIME_HP]) + 3);
             if ((nowsec - Data.sd.time) / (10 * 1000 * 1000) > logsec) {
 
                 if (Data.sd.hp < MAXHP && Data.sd.etc[1] == 0) Data.AddHp((int)((nowsec - Data.sd.time) / (10 * 1000 * 1000) / logsec));
@@ -508,21 +508,21 @@ public class PlayerController : MonoBehaviour {
         if (PowUpTime > 0 && (PowUpType == 4 || PowUpType == 2)) {
             Data.item_HitUp = 10;
         } else {
-            if (Data.sd.item[462] > 0) {
+            if (Data.sd.item[Data.i_HP_STR] > 0) {
                 Data.item_HitUp = 0;
-                if (Data.sd.item[462] > 0 && Data.sd.maxhp * 0.3 >= Data.sd.hp) {
-                    Data.item_HitUp = Data.sd.item[462];
+                if (Data.sd.item[Data.i_HP_STR] > 0 && Data.sd.maxhp * 0.3 >= Data.sd.hp) {
+                    Data.item_HitUp = Data.sd.item[Data.i_HP_STR];
                 }
             } else {
                 Data.item_HitUp = 0;
             }
         }
         
-        if (nComboNum >= 3 && Data.sd.item[472] > 0) {
-            Data.item_HitUp += (nComboNum/3) + (nComboNum * Data.sd.item[472] * 20 / 100);
+        if (nComboNum >= 3 && Data.sd.item[Data.i_HIT_POW] > 0) {
+            Data.item_HitUp += (nComboNum/3) + (nComboNum * Data.sd.item[Data.i_HIT_POW] * 20 / 100);
         }
-        if (PowUpTime > 0 && PowUpType == 4 && Data.sd.item[477] > 0) {
-            Data.item_HitUp += (1 + Data.sd.item[477] / 2);
+        if (PowUpTime > 0 && PowUpType == 4 && Data.sd.item[Data.i_BST_POW] > 0) {
+            Data.item_HitUp += (1 + Data.sd.item[Data.i_BST_POW] / 2);
         }
         // カメラ（中心）から枠までのベクトルを計算
         Vector2 min = (Vector2)Camera.main.ViewportToWorldPoint(new Vector3(0.05f, 0.13f, -Camera.main.transform.position.z));
@@ -634,8 +634,8 @@ public class PlayerController : MonoBehaviour {
 
         Data.hitsize = hit_size;
         if (!isAttack) Data.hitsize = 0.15f;
-        if (PowUpTime > 0 && PowUpType == 4 && Data.sd.item[479] > 0) {
-            Data.hitsize = hit_size + Data.sd.item[479] * 0.01f;
+        if (PowUpTime > 0 && PowUpType == 4 && Data.sd.item[Data.i_BST_LEN] > 0) {
+            Data.hitsize = hit_size + Data.sd.item[Data.i_BST_LEN] * 0.01f;
         }
 
 
@@ -742,9 +742,9 @@ public class PlayerController : MonoBehaviour {
                     item = -1;
                 }
 
-                if (Data.sd.item[463] > 0) {
+                if (Data.sd.item[Data.i_HP_SKIL] > 0) {
                     if (Data.sd.maxhp * 0.3 >= Data.sd.hp) {
-                        mp =  mp - Data.sd.item[463];
+                        mp =  mp - Data.sd.item[Data.i_HP_SKIL];
                         if (mp<1) {
                             mp=1;
                         }
@@ -955,7 +955,7 @@ public class PlayerController : MonoBehaviour {
         {
             doComboOk = 0;
 
-            fComboTime = 6.0f + Data.sd.item[474] * 0.5f; // EMされた時間が増える
+            fComboTime = 6.0f + Data.sd.item[Data.i_HIT_CAT] * 0.5f; // EMされた時間が増える
 
             nComboNum++;
             // コンボ数表示
@@ -1062,8 +1062,8 @@ public class PlayerController : MonoBehaviour {
 
         damage_time = 0.5f + 0.2f; // 汎用ダメージ
         muteki_time = 1.5f; // 無敵時間
-        if (Data.sd.item[475] > 0) {
-            muteki_time += Data.sd.item[475] * 0.1f;
+        if (Data.sd.item[Data.i_REA_TIME] > 0) {
+            muteki_time += Data.sd.item[Data.i_REA_TIME] * 0.1f;
         }
         TimeScale_time = 0.7f; // 汎用ダメージ
 
@@ -1184,6 +1184,6 @@ public class PlayerController : MonoBehaviour {
         if (MAXHP < Data.sd.hp) Data.sd.hp = MAXHP;
 
         speed *= 0.65f;
-        magnet = 1.25f * (1 + Data.sd.item[471] * 0.3f);
+        magnet = 1.25f * (1 + Data.sd.item[Data.i_UP_COIN] * 0.3f);
     }
 }
