@@ -80,26 +80,26 @@ public class TMXLoader : MonoBehaviour
 			return;
 		}
 
-		int x = ij % 11;
-		int y = (ij / 11) % 15;
+		int x = ij % Data.MAP_NUM_X;
+		int y = (ij / Data.MAP_NUM_X) % Data.MAP_NUM_Y;
 
 		int x1 = x + (Data.camPosX - 5);
 		int y1 = y + (Data.camPosY - 7);
 
-		GameObject gameObject1 = Instantiate (Data.MapPrefab) as GameObject;
-		MapController mapController1 = gameObject1.GetComponent<MapController> ();
-		mapController1.mySpriteRenderer = gameObject1.GetComponent<SpriteRenderer> ();
-		mapController1.x = x1;
-		mapController1.y = y1;
-		gameObject1.transform.position = new Vector3 (x1 * 16, -y1 * 16, 0);
-		gameObject1.transform.parent = Data.map.transform;
+		GameObject layerObj = Instantiate (Data.MapPrefab) as GameObject;
+		MapController layerChip = layerObj.GetComponent<MapController> ();
+		layerChip.mySpriteRenderer = layerObj.GetComponent<SpriteRenderer> ();
+		layerChip.x = x1;
+		layerChip.y = y1;
+		layerObj.transform.position = new Vector3 (x1 * 16, -y1 * 16, 0);
+		layerObj.transform.parent = Data.map.transform;
 
-		mapController1.mapchip = layer.Get (x1, y1) - 1;
-		int tid = mapController1.mapchip;
+		layerChip.mapchip = layer.Get (x1, y1) - 1;
+		int tid = layerChip.mapchip;
 		if (tid > -1) {
-			mapController1.mySpriteRenderer.sprite = Data.map_sprites [tid];
+			layerChip.mySpriteRenderer.sprite = Data.map_sprites [tid];
 		}
-		mapController1.mySpriteRenderer.color = Color.gray;
+		layerChip.mySpriteRenderer.color = Color.gray;
 
 		//デフォ値が０のため、ー１したもの
 
@@ -107,23 +107,23 @@ public class TMXLoader : MonoBehaviour
 		int x2 = x + (Data.camPosX - 5);
 		int y2 = y + (Data.camPosY - 7);
 
-		GameObject gameObject = Instantiate (Data.MapPrefab2) as GameObject;
-		MapController mapController = gameObject.GetComponent<MapController> ();
-		mapController.mySpriteRenderer = gameObject.GetComponent<SpriteRenderer> ();
-		mapController.x = x2;
-		mapController.y = y2;
-		mapController.layer = 1;
-		gameObject.transform.position = new Vector3 (x2 * 16, -y2 * 16, 0);
-		gameObject.transform.parent = Data.map.transform;
+		GameObject layer2Obj = Instantiate (Data.MapPrefab2) as GameObject;
+		MapController layer2Chip = layer2Obj.GetComponent<MapController> ();
+		layer2Chip.mySpriteRenderer = layer2Obj.GetComponent<SpriteRenderer> ();
+		layer2Chip.x = x2;
+		layer2Chip.y = y2;
+		layer2Chip.layer = 1;
+		layer2Obj.transform.position = new Vector3 (x2 * 16, -y2 * 16, 0);
+		layer2Obj.transform.parent = Data.map.transform;
 
-		mapController.mapchip = layer2.Get (x2, y2) - 1;//何も設置されていなかったら
-		int tid2 = mapController.mapchip;
+		layer2Chip.mapchip = layer2.Get (x2, y2) - 1;//何も設置されていなかったら
+		int tid2 = layer2Chip.mapchip;
 		if (tid2 > -1 && tid2 <= 448) {
-			mapController.mySpriteRenderer.sprite = Data.map_sprites [tid2];
-		}else{mapController.mySpriteRenderer.enabled = false;}
-		mapController.mySpriteRenderer.color = Color.gray;
+			layer2Chip.mySpriteRenderer.sprite = Data.map_sprites [tid2];
+		}else{layer2Chip.mySpriteRenderer.enabled = false;}
+		layer2Chip.mySpriteRenderer.color = Color.gray;
 			
-		map_controllers [map_controller_num] = mapController;
+		map_controllers [map_controller_num] = layer2Chip;
 		map_controller_num++;
 	}
 

@@ -106,12 +106,12 @@ public class BlockRoot : MonoBehaviour {
 				
 			} else if (Data.eventroot.mugen_town_no % 5 == 4) {
 				if (ID >= 257)
-					ID = (int)Random.Range (257, 257 + 22);
+					ID = Random.Range (257, 257 + 22);
 				else
-					ID = (int)Random.Range (128, 128 + 35);
+					ID = Random.Range (128, 128 + 35);
 			}
 		}
-		MVNO = (int)Random.Range (0, 100) % Data.en [ID].MV.Length;
+		MVNO = Random.Range (0, 100) % Data.en [ID].MV.Length;
 		move_time = 0f;
 		move_step = -1;
 		effect_time = 0f;
@@ -180,20 +180,20 @@ public class BlockRoot : MonoBehaviour {
 				}
 				
 				if (color.a > 0.5F) {
-					BlockController	blocks		= Data.GetBlockController();
-					if (blocks!= null) {
-						blocks.block_root			= this;
+					BlockController	newBlock		= Data.GetBlockController();
+					if (newBlock!= null) {
+						newBlock.block_root			= this;
 						
 						color.a					= 1;
-						blocks.setBlock(offset, x, y, color);
-						block[x,y]				= blocks;
+						newBlock.setBlock(offset, x, y, color);
+						block[x,y]				= newBlock;
 						block[x,y].step			= Block.STEP.DELAY;
 						block_num++;
 						
 						if (block[x, y].type == Block.TYPE.WAKEPOINT)
 							wake_num++;
 						
-						blocks.transform.parent	= this.gameObject.transform;
+						newBlock.transform.parent	= this.gameObject.transform;
 						block[x, y].origin_scale			= block[x, y].transform.localScale;
 					}
 				}
@@ -206,13 +206,12 @@ public class BlockRoot : MonoBehaviour {
 		if (state == 2) {
 			mySpriteRenderer.color = new Color( 1, 1, 1, 1 );
 		} else {
-			float XX = block_num;
 			int C = 0;
 			for (int x = 0; x < tex_w; x++) {
 				for (int y = 0; y < tex_h; y++) {
 					if (block [x, y] != null) {
 						//			z分 + 出るタイミング          + ぐちょぐちょタイム
-						block [x, y].delay = 0.5f + (float)C / XX + Random.Range (0, 0.5f);
+						block [x, y].delay = 0.5f + (float)C / block_num + Random.Range (0, 0.5f);
 						C++;
 					}
 				}
@@ -344,15 +343,14 @@ public class BlockRoot : MonoBehaviour {
 
 		for (int bx = 0; bx < tex_w; bx++) {
 			for (int by = 0; by < tex_h; by++) {
-				if (bx >= 0 && by >= 0 && bx < 128 && by < 128) {
+				if (bx >= 0 && by >= 0 && bx < Data.BLOCK_NUM_X && by < Data.BLOCK_NUM_Y) {
 					if (bx != x || by != y) {
 						if (block [bx, by] != null) {
 							if (block [bx, by].step == Block.STEP.WAIT) {
 								if (block [bx, by].type != Block.TYPE.WAKEPOINT) {
 									if (block [bx, by].type != Block.TYPE.NOBREAK) {
 										if (block [bx, by].type != Block.TYPE.BOM) {
-											float w2 = (0.5f);
-											if (Data.LineDistance (line1, line2, block [bx, by].gameObject.transform.position) < w2)
+											if (Data.LineDistance (line1, line2, block [bx, by].gameObject.transform.position) < 0.5f)
 												block [bx, by].HitBlock (1);
 										}
 									}
@@ -392,7 +390,7 @@ public class BlockRoot : MonoBehaviour {
 
 		for (int x = 0; x < tex_w; x++) {
 			for (int y = 0; y < tex_h; y++) {
-				if (x >= 0 && y >= 0 && x < 128 && y < 128) {
+				if (x >= 0 && y >= 0 && x < Data.BLOCK_NUM_X && y < Data.BLOCK_NUM_Y) {
 					if (block [x, y] != null) {
 						if (block [x, y].step == Block.STEP.WAIT) {
 							if (block [x, y].type != Block.TYPE.NOBREAK) {
@@ -423,7 +421,7 @@ public class BlockRoot : MonoBehaviour {
 		int num		= 0;
 		for (int x = 0; x < tex_w; x++) {
 			for (int y = 0; y < tex_h; y++) {
-				if (x >= 0 && y >= 0 && x < 128 && y < 128) {
+				if (x >= 0 && y >= 0 && x < Data.BLOCK_NUM_X && y < Data.BLOCK_NUM_Y) {
 					if (block [x, y] != null) {
 						if (block [x, y].step == Block.STEP.WAIT) {
 							if (block [x, y].type != Block.TYPE.NOBREAK) {
@@ -448,20 +446,19 @@ public class BlockRoot : MonoBehaviour {
 	public void RandamBreak(int BreakNum) {
 		if (block_num <= 0 || BreakNum <=0 )
 			return;
-		float XX	= BreakNum;
-		float d		=	block_num / XX;
+		float d		=	block_num / (float)BreakNum;
 		int C = 0;
 		if ( d < 1 )
 			d = 1;
-		XX	= 0;
+		float next	= 0;
 		for (int x = 0; x < tex_w; x++) {
 			for (int y = 0; y < tex_h; y++) {
-				if (x >= 0 && y >= 0 && x < 128 && y < 128) {
+				if (x >= 0 && y >= 0 && x < Data.BLOCK_NUM_X && y < Data.BLOCK_NUM_Y) {
 					if (block [x, y] != null) {
 						if (block [x, y].step != Block.STEP.DEAD) {
-							if (C >= XX) {
+							if (C >= next) {
 								block [x, y].HitBlock (1);
-								XX	+= d;
+								next	+= d;
 							}
 							C++;
 						}
@@ -481,7 +478,7 @@ public class BlockRoot : MonoBehaviour {
 		int r		=	Random.Range (0, block_num );
 		for (int x = 0; x < tex_w; x++) {
 			for (int y = 0; y < tex_h; y++) {
-				if (x >= 0 && y >= 0 && x < 128 && y < 128) {
+				if (x >= 0 && y >= 0 && x < Data.BLOCK_NUM_X && y < Data.BLOCK_NUM_Y) {
 					if ( block [x, y] != null )	{
 					if (c == r ){
 								block [x, y].SetWeak (btype);
@@ -503,7 +500,7 @@ public class BlockRoot : MonoBehaviour {
 			for (int y = 0; y < tex_h; y++) {
 				int X = (x + tex_w/2) % tex_w;
 				int Y = (y + tex_h/2) % tex_h;
-				if (X >= 0 && Y >= 0 && X < 128 && Y < 128) {
+				if (X >= 0 && Y >= 0 && X < Data.BLOCK_NUM_X && Y < Data.BLOCK_NUM_Y) {
 					if (block [X, Y] != null) {
 						if ( block[X,Y].type == Block.TYPE.BOM )continue;
 						if ( block[X,Y].type == Block.TYPE.NOBREAK )continue;
@@ -519,7 +516,7 @@ public class BlockRoot : MonoBehaviour {
 	public	void	BigBlock () {
 		for (int x = 0; x < tex_w; x++) {
 			for (int y = 0; y < tex_h; y++) {
-				if (block [x, y] != null && block[x,y].transform.parent != null && x >=0 && y >= 0 && x < 128 && y < 128 ) {
+				if (block [x, y] != null && block[x,y].transform.parent != null && x >=0 && y >= 0 && x < Data.BLOCK_NUM_X && y < Data.BLOCK_NUM_Y ) {
 						if ( block[ x, y ].type == Block.TYPE.NOBREAK )	continue;
 						if ( block[ x, y ].type == Block.TYPE.BOM )			continue;
 						block[ x, y ].origin_scale	= block[ x, y ].gameObject.transform.localScale;
@@ -538,7 +535,7 @@ public class BlockRoot : MonoBehaviour {
 		for (int x = 0; x < tex_w; x++) {
 			for (int y = 0; y < tex_h; y++) {
 				
-				if (x >= 0 && y >= 0 && x < 128 && y < 128) {
+				if (x >= 0 && y >= 0 && x < Data.BLOCK_NUM_X && y < Data.BLOCK_NUM_Y) {
 					if (block [x, y] != null) {
 						if (block [x, y].step == Block.STEP.WAIT) {
 							block [x, y].time	= 0;
@@ -568,7 +565,7 @@ public class BlockRoot : MonoBehaviour {
 		for (int x = 0; x < tex_w; x++) {
 			for (int y = 0; y < tex_h; y++) {
 				
-				if (x >= 0 && y >= 0 && x < 128 && y < 128) {
+				if (x >= 0 && y >= 0 && x < Data.BLOCK_NUM_X && y < Data.BLOCK_NUM_Y) {
 					if (block [x, y] != null) {
 						if (block [x, y].step == Block.STEP.HIDE) {
 							block [x, y].time	= 0;
@@ -593,7 +590,7 @@ public class BlockRoot : MonoBehaviour {
 	public void DaedBlock() {
 		for (int x = 0; x < tex_w; x++) {
 			for (int y = 0; y < tex_h; y++) {
-				if (x >= 0 && y >= 0 && x < 128 && y < 128) {
+				if (x >= 0 && y >= 0 && x < Data.BLOCK_NUM_X && y < Data.BLOCK_NUM_Y) {
 					if (block [x, y] !=  null) {
 									block [x, y].transform.parent = null;
 									if ( block[ x, y ].type == Block.TYPE.BOM ||block[ x, y ].type == Block.TYPE.NOBREAK )
@@ -1128,10 +1125,10 @@ public class BlockRoot : MonoBehaviour {
 							pos = new Vector3 ( Random.Range ( Data.STAGE_LEFT, Data.STAGE_RIGHT ), Random.Range ( Data.STAGE_UP, Data.STAGE_DOWN ), 0 );
 					}
 					if ( isbig != 0 ) {
-						float wwww = (0.35f * block_num / block_max_num);
-						if (wwww < 0.3f)
-							wwww = 0.3f;
-						iTween.ColorTo (myShadow, new Color (0, 0, 0, wwww), 1);
+						float shadow_alpha = (0.35f * block_num / block_max_num);
+						if (shadow_alpha < 0.3f)
+							shadow_alpha = 0.3f;
+						iTween.ColorTo (myShadow, new Color (0, 0, 0, shadow_alpha), 1);
 					} else
 					iTween.ColorTo( myShadow, new Color( 0, 0, 0, 1), 1 );
 					iTween.ValueTo(this.gameObject, iTween.Hash(
@@ -1248,13 +1245,13 @@ public class BlockRoot : MonoBehaviour {
 		
 		if (write && Data.en [ID].MV [MVNO].e_type != 255 ) {
 			float angle = Mathf.Atan2 (pos1.y, pos1.x) * Mathf.Rad2Deg;
-			float e	  = Data.en [ID].MV [MVNO].sub2 * 0.1f;
+			float scale	  = Data.en [ID].MV [MVNO].sub2 * 0.1f;
 			int num	  = Data.en [ID].MV [MVNO].e_num;
 			float rot = Data.en [ID].MV [MVNO].e_rot * 10;
-			float time	  = Data.en [ID].MV [MVNO].e_int * 0.05f;
+			float shot_interval	  = Data.en [ID].MV [MVNO].e_int * 0.05f;
 			if ( Data.en [ID].MV [MVNO].sub2 == 0 )
-				e = 1;
-			float wait =  Data.en [ID].MV [MVNO].sub3 * 0.1f;
+				scale = 1;
+			float width =  Data.en [ID].MV [MVNO].sub3 * 0.1f;
 			
 			if ( Data.eventroot.Enemy_Rank != 0 ) {
 					num ++;
@@ -1263,7 +1260,7 @@ public class BlockRoot : MonoBehaviour {
 					else 
 						rot += 15;
 
-				time	+= 0.25f;
+				shot_interval	+= 0.25f;
 
 			} else if ( Data.sd.etc [1] != 0 ) {
 				// エンチャん
@@ -1272,10 +1269,10 @@ public class BlockRoot : MonoBehaviour {
 						rot = 50;
 					else 
 						rot += 15;
-				time	+= 0.25f;
+				shot_interval	+= 0.25f;
 			}
 			
-			StartCoroutine(Data.EffectSet((EFF_MOVE)Data.en [ID].MV [MVNO].e_type, EnemyCount, pos, angle,e, num, rot, time, write_delay,wait));
+			StartCoroutine(Data.EffectSet((EFF_MOVE)Data.en [ID].MV [MVNO].e_type, EnemyCount, pos, angle,scale, num, rot, shot_interval, write_delay,width));
 		}
 		
 		if (SpeedFlag_y == -1 ||SpeedFlag_x == -1) {

@@ -39,7 +39,6 @@ public class BlockController : MonoBehaviour
         float a = mySpriteRenderer.color.a;
 
         a = 1.0f;
-        int a2 = (int)(a * 16);
         int r2 = (int)(r * 16);
         int g2 = (int)(g * 16);
         int b2 = (int)(b * 16);
@@ -241,8 +240,7 @@ public class BlockController : MonoBehaviour
                                     //貫通カウント決着
                                     if (Data.playercontroller.isAttack && block_root.BleakNumMax + Data.item_HitUp <= Data.playercontroller.BleakNum)
                                     {
-                                        int f_sp = 100;
-                                        Data.AddSp(f_sp);
+                                        Data.AddSp(100);
                                         //貫通スペシャルゲージUP
                                         Data.playercontroller.isAttack = false;
                                     }
@@ -287,22 +285,19 @@ public class BlockController : MonoBehaviour
                             if (colorType == 2)
                             {
                                 Data.effectroot.PlayEff_Bounsu(Data.playercontroller.pos, 423);
-                                int f_mp = 1 + Data.sd.item[Data.i_DOT_MP];
-                                Data.AddMp(f_mp);
+                                Data.AddMp(1 + Data.sd.item[Data.i_DOT_MP]);
                                 Sound.PlaySe("heal");
                             }
                             else if (colorType == 3)
                             {
                                 Data.effectroot.PlayEff_Bounsu(Data.playercontroller.pos, 424);
-                                int f_hp = 1 + Data.sd.item[Data.i_DOT_HP];
-                                Data.AddHp(f_hp);
+                                Data.AddHp(1 + Data.sd.item[Data.i_DOT_HP]);
                                 Sound.PlaySe("heal");
                             }
                             else if (colorType == 4)
                             {
                                 Data.effectroot.PlayEff_Bounsu(Data.playercontroller.pos, 999);
-                                int f_sp = 200 + Data.sd.item[Data.i_DOT_POW] * 10;
-                                Data.AddSp(f_sp);
+                                Data.AddSp(200 + Data.sd.item[Data.i_DOT_POW] * 10);
                                 Sound.PlaySe("heal");
                             }
                             else

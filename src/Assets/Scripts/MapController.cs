@@ -56,7 +56,7 @@ public class MapController : MonoBehaviour {
 					//だんじょん
 					if(layer==1&&mapchip>383) {
 						//ライトチップ
-					}else if(Data.GetFlag(4096+x+y*64)!=1&&layer==0) {
+					}else if(Data.GetFlag(Data.MAP_SIZE+x+y*Data.MAP_X)!=1&&layer==0) {
 						target = (per_max-target)*0.0015f + 0.25f;
 						target_color = new Color(target,target*0.5f,target);
 						mySpriteRenderer.color = target_color*Data.parSa + mySpriteRenderer.color*(1.0f-Data.parSa);
@@ -74,7 +74,7 @@ public class MapController : MonoBehaviour {
 						//屋内
 						target = (per_max-target)*0.0015f + 0.5f;
 						target_color = new Color(target,target,target);
-					}else if(Data.GetFlag(x+y*64)==1) {
+					}else if(Data.GetFlag(x+y*Data.MAP_X)==1) {
 						//明るい
 						target = (per_max-target)*0.0015f + 0.5f;
 						target_color = new Color(target,target,target);
@@ -93,20 +93,20 @@ public class MapController : MonoBehaviour {
 		//横移動
 		if(x<Data.camPosX-5) {
 			check = true;
-			x+=11;
+			x+=Data.MAP_NUM_X;
 		}
 		if(x>Data.camPosX+5) {
 			check = true;
-			x-=11;
+			x-=Data.MAP_NUM_X;
 		}
 		//縦移動
 		if(y<-Data.camPosY-7) {
 			check = true;
-			y+=15;
+			y+=Data.MAP_NUM_Y;
 		}
 		if(y>-Data.camPosY+7) {
 			check = true;
-			y-=15;
+			y-=Data.MAP_NUM_Y;
 		}
 		if(check) {
 			this.transform.position = new Vector3(x*16,-y*16,0);//移動完了
@@ -132,12 +132,12 @@ public class MapController : MonoBehaviour {
 				}else{
 					target_color = Color.white;
 					if(Data.sd.etc[1]!=0) {
-						if(Data.GetFlag(4096+x+y*64)!=1&&layer==0) {
+						if(Data.GetFlag(Data.MAP_SIZE+x+y*Data.MAP_X)!=1&&layer==0) {
 							mySpriteRenderer.sprite = Data.map_sprites[mapchip+512];
 						}else{
 							mySpriteRenderer.sprite = Data.map_sprites[mapchip];
 						}
-					}else if(Data.GetFlag(x+y*64)==1) {
+					}else if(Data.GetFlag(x+y*Data.MAP_X)==1) {
 						//マップ探索済み
 					}else{
 						if(layer == 0) {
@@ -165,12 +165,12 @@ public class MapController : MonoBehaviour {
 			}else{
 				target_color = Color.white;
 				if(Data.sd.etc[1]!=0) {
-					if(Data.GetFlag(4096+x+y*64)!=1&&layer==0) {
+					if(Data.GetFlag(Data.MAP_SIZE+x+y*Data.MAP_X)!=1&&layer==0) {
 						mySpriteRenderer.sprite = Data.map_sprites[mapchip+512];
 					}else{
 						mySpriteRenderer.sprite = Data.map_sprites[mapchip];
 					}
-				}else if(Data.GetFlag(x+y*64)==1) {
+				}else if(Data.GetFlag(x+y*Data.MAP_X)==1) {
 					if(layer == 0) {
 						mapchip = Data.mapdata.layer.Get(x,y)-1;
 						mySpriteRenderer.sprite = Data.map_sprites[mapchip];
@@ -200,8 +200,8 @@ public class MapController : MonoBehaviour {
 		}
 		for(int ii=x-size;ii<=x+size;ii++) {
 			for(int jj=y-size;jj<=y+size;jj++) {
-				if(ii>=0&&ii<64&&jj>=0&&jj<64) {
-					if(Data.GetFlag(ii+jj*64)==1) {
+				if(ii>=0&&ii<Data.MAP_X&&jj>=0&&jj<Data.MAP_Y) {
+					if(Data.GetFlag(ii+jj*Data.MAP_X)==1) {
 						num+= (size+size-(Mathf.Abs(x-ii)+Mathf.Abs(y-jj)));
 					}
 				}
