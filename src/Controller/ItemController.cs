@@ -207,10 +207,10 @@ public class ItemController : MonoBehaviour {
 		}else{
 
 			//武器系
-			bool flag = false;
+			bool canImprove = false;
 			//improve
 			if (Data.sd.item [item_no] >= Data.EQ_EXP2 [Data.sd.item_Rank [item_no]]) {
-				flag = true;
+				canImprove = true;
 			}
 
 			//クリア済みの鍵
@@ -234,7 +234,7 @@ public class ItemController : MonoBehaviour {
 
 
 
-			if(flag == true){
+			if(canImprove == true){
 
 				i_gage.fillAmount = (1f);
 

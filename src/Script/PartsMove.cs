@@ -117,7 +117,7 @@ public class PartsMove : MonoBehaviour
 
         }
 
-        switch ((int)Data.csv_item[itemNo].SUB_1)//描画方法
+        switch (Data.csv_item[itemNo].SUB_1)//描画方法
         {
             //先行
             case 13://剣
@@ -155,7 +155,7 @@ public class PartsMove : MonoBehaviour
                 break;
         }
 
-        switch ((int)Data.csv_item[itemNo].SUB_1)//傾きの更新後
+        switch (Data.csv_item[itemNo].SUB_1)//傾きの更新後
         {
             case 0:
             case 90://ゆれのみの奴ら
@@ -202,7 +202,7 @@ public class PartsMove : MonoBehaviour
                 break;
         }
 
-        switch ((int)Data.csv_item[itemNo].SUB_1)//傾きの更新後2
+        switch (Data.csv_item[itemNo].SUB_1)//傾きの更新後2
         {
             //先行2
             case 21://槍

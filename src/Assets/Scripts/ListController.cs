@@ -111,7 +111,7 @@ public class ListController : MonoBehaviour {
 			if(no==0) {
 				//とほ
 				int qes = 30+(int)(Mathf.Pow(Data.sd.quest_touha,1.12f)*40);
-				if(qes<=(long)Data.sd.move_num) {
+				if(qes<=Data.sd.move_num) {
 					Type = 3;
 				}
 				if(Type==3) {
@@ -123,7 +123,7 @@ public class ListController : MonoBehaviour {
 			}else if(no==1) {
 				//レベルアップ
 				int qes = (Data.sd.quest_lvup+1)*8;
-				if(qes<=(long)Data.sd.lvup_num) {
+				if(qes<=Data.sd.lvup_num) {
 					Type = 3;
 				}
 				if(Type==3) {
@@ -135,7 +135,7 @@ public class ListController : MonoBehaviour {
 			}else if(no==2) {
 				//ダンジョン
 				int qes = 1+Data.sd.quest_dungeon*5;
-				if(qes<=(long)Data.sd.dungeon_num) {
+				if(qes<=Data.sd.dungeon_num) {
 					Type = 3;
 				}
 				if(Type==3) {
@@ -147,7 +147,7 @@ public class ListController : MonoBehaviour {
 			}else if(no==3) {
 				//バトル
 				int qes = 5+(int)(Mathf.Pow(Data.sd.quest_batlle,1.5f)*30);
-				if(qes<=(long)Data.sd.break_num) {
+				if(qes<=Data.sd.break_num) {
 					Type = 3;
 				}
 				if(Type==3) {
@@ -159,7 +159,7 @@ public class ListController : MonoBehaviour {
 			}else if(no==4) {
 				//クリスタル
 				int qes = (Data.sd.quest_crystal+1)*10-9;
-				if(qes<=(long)Data.sd.crystal_num) {
+				if(qes<=Data.sd.crystal_num) {
 					Type = 3;
 				}
 				if(Type==3) {

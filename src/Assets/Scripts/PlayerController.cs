@@ -209,11 +209,11 @@ public class PlayerController : MonoBehaviour {
         // 何かおしたら、その位置
         if (sw_mouse == 1) {
             // マウスボタンを押した場合は、誘導エフェクトを最初の位置に出します
-            Vector3 test = Input.mousePosition;
-            test.z = 10f;
-            test = Camera.main.ScreenToWorldPoint(test);
+            Vector3 tapPos = Input.mousePosition;
+            tapPos.z = 10f;
+            tapPos = Camera.main.ScreenToWorldPoint(tapPos);
             mouse_down_pos = Input.mousePosition;
-            Data.PlayEffectRnd(EFF_MOVE.TAP, 0, test, 0f, 1f,  Vector3.zero, 360f, 0.0f);
+            Data.PlayEffectRnd(EFF_MOVE.TAP, 0, tapPos, 0f, 1f,  Vector3.zero, 360f, 0.0f);
         }
         if (Data.is_state == STATE.EVENT_1) {
             damage_time = 0.0f;
@@ -230,10 +230,10 @@ public class PlayerController : MonoBehaviour {
         }
 
 
-        if ((int)Data.is_state >= 4) return;
+        if (Data.is_state >= STATE.MENU_1) return;
         if (Data.GetFlag(8393) == 1) return;
         // 操作
-        if ((int)Data.is_state == (int)STATE.INIT) {
+        if (Data.is_state == STATE.INIT) {
             move_vec = Vector3.zero; // いったん戻して
 
             Data.PosX = (int)((pos.x + 8) / 16);
@@ -268,7 +268,7 @@ public class PlayerController : MonoBehaviour {
                 }
 
                 if (Mathf.Abs(Mathf.Abs(dx)-Mathf.Abs(dy)) > 10) {
-                    byte isTrue = 0;
+                    byte moveDir = 0;
                     int movex=0;
                     int movey=0;
 
@@ -287,7 +287,7 @@ public class PlayerController : MonoBehaviour {
                             );
                             // 右なので、
                             if ((Data.mapdata.layer.Get(Data.PosX + 1, Data.PosY) - 1) % 32 < 18) {
-                                isTrue = 1;
+                                moveDir = 1;
                                 movex = Data.PosX + 1; movey = Data.PosY;
                             } else {
                                 iTween.ShakePosition(gameObject, iTween.Hash("x", 3, "time", 0.4f));
@@ -302,7 +302,7 @@ public class PlayerController : MonoBehaviour {
                                 iTween.Hash("z", 90, "time", 0.5f)
                             );
                             if ((Data.mapdata.layer.Get(Data.PosX - 1, Data.PosY) - 1) % 32 < 18) {
-                                isTrue = 2;
+                                moveDir = 2;
                                 movex = Data.PosX - 1; movey = Data.PosY;
                             } else {
                                 iTween.ShakePosition(gameObject, iTween.Hash("x", 3, "time", 0.4f));
@@ -321,7 +321,7 @@ public class PlayerController : MonoBehaviour {
 
                             // 上
                             if ((Data.mapdata.layer.Get(Data.PosX, Data.PosY - 1) - 1) % 32 < 18) {
-                                isTrue = 3;
+                                moveDir = 3;
                                 movex = Data.PosX; movey = Data.PosY - 1;
                             } else {
                                 iTween.ShakePosition(gameObject, iTween.Hash("y", 3, "time", 0.4f));
@@ -337,18 +337,18 @@ public class PlayerController : MonoBehaviour {
 
                             // 下
                             if ((Data.mapdata.layer.Get(Data.PosX, Data.PosY + 1) - 1) % 32 < 18) {
-                                isTrue = 4;
+                                moveDir = 4;
                                 movex = Data.PosX; movey = Data.PosY + 1;
                             } else {
                                 iTween.ShakePosition(gameObject, iTween.Hash("y", 3, "time", 0.4f));
                             }
                         }
                     }
-                    if (isTrue != 0) {
+                    if (moveDir != 0) {
                         Data.ui.SetMessage(null, -1000);
                     }
 
-                    if (isTrue != 0) {
+                    if (moveDir != 0) {
 
                         Data.DEF_CAM_Y = -5.0f;
                         Sound.PlaySe("attack");
@@ -358,12 +358,12 @@ public class PlayerController : MonoBehaviour {
                         if (Data.is_bonus == 2 || Data.is_bonus == 3) Data.is_bonus = 0;
 
                         // 移動可能なら移動してチェック
-                        if ((Data.sd.etc[1] == 0 && Data.GetFlag(movex + movey * 64) == 0) ||
-                            (Data.sd.etc[1] != 0 && Data.GetFlag(64 * 64 + movex + movey * 64) == 0)) {
+                        if ((Data.sd.etc[1] == 0 && Data.GetFlag(movex + movey * Data.MAP_X) == 0) ||
+                            (Data.sd.etc[1] != 0 && Data.GetFlag(Data.MAP_SIZE + movex + movey * Data.MAP_X) == 0)) {
 
                             // Eventのイベント歩行不可チェック
                             if (Data.eventroot.CheckEvent_WalkOk(movex, movey) == false && Data.sd.hp < Data.sd.maxhp * 0.15f && Data.sd.etc[1] == 0) { // だめーじでてるときは
-                                isTrue = 0;
+                                moveDir = 0;
                                 Data.ui.SetMessage(Data.txt[122], -1);
                                 if (movex == Data.PosX) iTween.ShakePosition(gameObject, iTween.Hash("y", 3, "time", 0.4f));
                                 if (movey == Data.PosY) iTween.ShakePosition(gameObject, iTween.Hash("x", 3, "time", 0.4f));
@@ -391,21 +391,21 @@ public class PlayerController : MonoBehaviour {
 
                                     // ●移動状態の保存
                                     if (Data.sd.etc[1] != 0) { // 今は裏Mapをやっている？
-                                        Data.SetFlag(movex + movey * 64 + 64 * 64); // ありなら、イベント移動検査に引っかかった。  
+                                        Data.SetFlag(movex + movey * Data.MAP_X + Data.MAP_SIZE); // ありなら、イベント移動検査に引っかかった。  
                                     } else {
-                                        if (Data.GetFlag(movex + movey * 64) == 0) {
+                                        if (Data.GetFlag(movex + movey * Data.MAP_X) == 0) {
                                             Data.sd.move_num++; // 歩数記録
-                                            Data.SetFlag(movex + movey * 64); // ありなら、イベント移動検査に引っかかった。  
+                                            Data.SetFlag(movex + movey * Data.MAP_X); // ありなら、イベント移動検査に引っかかった。  
                                         }
 
                                     }
-                                } else if ((int)Data.is_state == (int)STATE.INIT) {
+                                } else if (Data.is_state == STATE.INIT) {
                                     // 移動でき無い処理 : 移動イベントないなら移動できない処理をする
                                     Data.PosX = Data.PosX_old;
                                     Data.PosY = Data.PosY_old;
                                     if (movex == Data.PosX) iTween.ShakePosition(gameObject, iTween.Hash("y", 3, "time", 0.4f));
                                     if (movey == Data.PosY) iTween.ShakePosition(gameObject, iTween.Hash("x", 3, "time", 0.4f));
-                                    isTrue = 0;
+                                    moveDir = 0;
                                 }
                             }
                         } else {
@@ -426,16 +426,16 @@ public class PlayerController : MonoBehaviour {
                             }
 
                         }
-                        if (isTrue != 0) {
+                        if (moveDir != 0) {
                             // 移動実行               
-                            if ((int)Data.is_state == (int)STATE.INIT || Data.is_state == STATE.EVENT_1) {
+                            if (Data.is_state == STATE.INIT || Data.is_state == STATE.EVENT_1) {
                                 Data.PosX = movex;
                                 Data.PosY = movey;
                                 iTween.MoveTo(
                                     gameObject,
                                     iTween.Hash("z", 0,"x", movex*16f, "y", -movey*16f, "time", 0.25f, "easetype", iTween.EaseType.easeInOutQuad)
                              );
-                                if (Data.eventroot.is_story != 1 && (int)Data.is_state == (int)STATE.INIT) {
+                                if (Data.eventroot.is_story != 1 && Data.is_state == STATE.INIT) {
                                     Data.save();
                                 }
                             }
@@ -486,8 +486,8 @@ public class PlayerController : MonoBehaviour {
                     targetPos = new Vector3(Random.Range(Data.STAGE_LEFT, Data.STAGE_RIGHT), Data.STAGE_DOWN, 0);
                 }
 
-                Vector3 temp6 = targetPos - Camera.main.gameObject.transform.position;
-                float mold = Mathf.Atan2(temp6.y, temp6.x) * Mathf.Rad2Deg;
+                Vector3 camToTarget = targetPos - Camera.main.gameObject.transform.position;
+                float mold = Mathf.Atan2(camToTarget.y, camToTarget.x) * Mathf.Rad2Deg;
                 way_base = Random.Range(0, 2);
 
                 if (i == 0) {
@@ -525,8 +525,8 @@ public class PlayerController : MonoBehaviour {
             Data.item_HitUp += (1 + Data.sd.item[Data.i_BST_POW] / 2);
         }
         // カメラ（中心）から枠までのベクトルを計算
-        Vector2 min = (Vector2)Camera.main.ViewportToWorldPoint(new Vector3(0.05f, 0.13f, -Camera.main.transform.position.z));
-        Vector2 max = (Vector2)Camera.main.ViewportToWorldPoint(new Vector3(0.95f, 0.82f, -Camera.main.transform.position.z));
+        Vector2 min = Camera.main.ViewportToWorldPoint(new Vector3(0.05f, 0.13f, -Camera.main.transform.position.z));
+        Vector2 max = Camera.main.ViewportToWorldPoint(new Vector3(0.95f, 0.82f, -Camera.main.transform.position.z));
         Data.STAGE_UP = max.y;
         Data.STAGE_DOWN = min.y;
         Data.STAGE_RIGHT = max.x;
@@ -565,15 +565,15 @@ public class PlayerController : MonoBehaviour {
 
             if (move_vec.sqrMagnitude > 0 && move_vec.sqrMagnitude > force_vec.sqrMagnitude) {
                 //次のフレームでは、方向が逆になる
-                Vector2 temp2 = move_vec;
-                temp2.x *= isHitX;
-                temp2.y *= isHitY;
+                Vector2 bounced = move_vec;
+                bounced.x *= isHitX;
+                bounced.y *= isHitY;
                 //次のフレームでは、方向が逆になる
 
                 if (!(PowUpTime > 0 && PowUpType == 4) &&  (Data.playercontroller.WeaponType & (8)) == 8) {
-                    move_vec = temp2 * bound_drag * 0.5f;
+                    move_vec = bounced * bound_drag * 0.5f;
                 } else {
-                    move_vec = temp2 * bound_drag; //跳ね返り
+                    move_vec = bounced * bound_drag; //跳ね返り
                 }
                 Data.PlayEffectDot(EFF_MOVE.HIT_WALL, 0, pos, 0f, 0.3f);
                 Sound.PlaySe("bound");
@@ -644,30 +644,30 @@ public class PlayerController : MonoBehaviour {
 
         // スキルを使わない（点を放つ）状態
         if (time <= 0) {
-            Vector3 temp = Input.mousePosition - mouse_down_pos;
-            if (Data.sd.etc[16] == 1) temp = -temp;
+            Vector3 drag = Input.mousePosition - mouse_down_pos;
+            if (Data.sd.etc[16] == 1) drag = -drag;
 
-            float temp2 = Vector3.Magnitude(temp);
+            float dragLength = Vector3.Magnitude(drag);
 
             // 一番近い敵を探す
-            float dx = 999;
-            int t = 0;
+            float nearestSqrDist = 999;
+            int nearest = 0;
 
             for (int i = 0; i < Data.nEnemyCountMAX; i++) {
                 if (Data.Enemy[i] != null) {
                     if (Data.Enemy[i].block_num > 0) {
                         len = transform.position - Data.Enemy[i].gameObject.transform.position; //距離
-                        float ltemp = len.sqrMagnitude;
-                        if (ltemp < dx) {
-                            dx = ltemp;
-                            t = i;
+                        float sqrDist = len.sqrMagnitude;
+                        if (sqrDist < nearestSqrDist) {
+                            nearestSqrDist = sqrDist;
+                            nearest = i;
                         }
                     }
                 }
             }
             float mold;
-            if (dx != 999) {
-                len = Data.Enemy[t].TargetBreak();
+            if (nearestSqrDist != 999) {
+                len = Data.Enemy[nearest].TargetBreak();
                 len.z = pos.z;
                 Data.PlayerTarget = len;
                 mold = Mathf.Atan2(pos.y - len.y, pos.x - len.x) * Mathf.Rad2Deg;
@@ -689,10 +689,10 @@ public class PlayerController : MonoBehaviour {
                     move_vec = move_vec * (1f - ts); // すぐとまる動き	
                 }
 
-                if (temp2 > 40) {
+                if (dragLength > 40) {
                     float z = Mathf.Atan2(
-                        temp.y,
-                        temp.x
+                        drag.y,
+                        drag.x
                     ) * Mathf.Rad2Deg - 90;
                     float rotation = Mathf.LerpAngle(
                         transform.eulerAngles.z,
@@ -704,16 +704,16 @@ public class PlayerController : MonoBehaviour {
                     );
                     if (teme_time <= 0) {
                         teme_time = 0.03f;
-                        Data.PlayEffectOverLoad(EFF_MOVE.ARROW, 0, pos, z, temp2 * 0.035f);
+                        Data.PlayEffectOverLoad(EFF_MOVE.ARROW, 0, pos, z, dragLength * 0.035f);
                     }
                 }
                 g_speed = 0;
             }
-            if (sw_mouse == 3 && temp2 > 40 ) {
+            if (sw_mouse == 3 && dragLength > 40 ) {
                 if (Data.playercontroller.PowUpType == 4 || (PowUpTime > 0 && PowUpType == 3)) {
-                    move_vec = temp.normalized * speed * 2.0f; // 射出	                        
+                    move_vec = drag.normalized * speed * 2.0f; // 射出	                        
                 } else {
-                    move_vec = temp.normalized * speed; // 射出	
+                    move_vec = drag.normalized * speed; // 射出	
                 }
                 isAttack = true;
                 doComboOk = 1;
@@ -723,7 +723,7 @@ public class PlayerController : MonoBehaviour {
             }
 
 
-            if (temp2 <= 40 && sw_mouse == 3 && skill_time <= 0) {
+            if (dragLength <= 40 && sw_mouse == 3 && skill_time <= 0) {
 
                 int item = Data.csv_item[Data.sd.equip[0, 0]].ETC;
                 int mp = Data.SkillCost();
@@ -733,9 +733,9 @@ public class PlayerController : MonoBehaviour {
                     item = -item;
 
                     id2 = 0;
-                    int ip = Data.en[item].MV[0].e_type;
-                    if (ip < 0) {
-                        sec = Data.eff[-ip].interval;
+                    int eType = Data.en[item].MV[0].e_type;
+                    if (eType < 0) {
+                        sec = Data.eff[-eType].interval;
                     }
                 } else {
                     id2 = item;
@@ -753,12 +753,12 @@ public class PlayerController : MonoBehaviour {
 
                 if (item != 0) {
                     int skill_LV = Data.SkillLv(Data.sd.equip[0, 0]) - 1;
-                    if (dx != 999) {
+                    if (nearestSqrDist != 999) {
                         if (mp <= Data.sd.mp && skill_time2 <= 0) {
                             Data.AddSp(mp * 30);
                             Data.AddMp(-mp);
-                            float tempx = 360f;                       
-                            if (Random.Range(0,2) ==0) tempx = -360f;
+                            float spin = 360f;                       
+                            if (Random.Range(0,2) ==0) spin = -360f;
 
                             switch (item) {
                                 case 10: 
@@ -815,7 +815,7 @@ public class PlayerController : MonoBehaviour {
                                 
                             iTween.RotateAdd(
                                 gameObject,
-                                iTween.Hash("z", tempx, "time", 1.0f, "isLocal", false)
+                                iTween.Hash("z", spin, "time", 1.0f, "isLocal", false)
                               );
 
                             doComboOk = 1;
@@ -901,7 +901,7 @@ public class PlayerController : MonoBehaviour {
         pos.z = 0f;
     }
 
-    public void EnemyEffect(int userID, int ID, int nRank, Vector3 posX, float diffX, float sizeX) {
+    public void EnemyEffect(int userID, int ID, int nRank, Vector3 effectPos, float angle, float sizeX) {
 
         int n = 0;
         float size = 1f;
@@ -934,7 +934,7 @@ public class PlayerController : MonoBehaviour {
             }
         }
         StartCoroutine(Data.EffectSetPlayer((EFF_MOVE)Data.en[ID].MV[n].e_type,
-                          userID, posX, diffX, size, num, rot, spd, life));
+                          userID, effectPos, angle, size, num, rot, spd, life));
     }
 
 
@@ -997,8 +997,8 @@ public class PlayerController : MonoBehaviour {
                                     }
 
 
-                                    Vector3 temp6 = targetPos - Camera.main.gameObject.transform.position;
-                                    mold = Mathf.Atan2(temp6.y, temp6.x) * Mathf.Rad2Deg;
+                                    Vector3 camToTarget = targetPos - Camera.main.gameObject.transform.position;
+                                    mold = Mathf.Atan2(camToTarget.y, camToTarget.x) * Mathf.Rad2Deg;
 
                                     way = Random.Range(0, 3);
                                     if (way == 0) {
@@ -1076,7 +1076,7 @@ public class PlayerController : MonoBehaviour {
 
         Data.AddHp(-damage);
         Data.AddSp(100 + ((3000 * damage) / Data.sd.maxhp));
-        Data.ui.SetUnderMessage(((int)damage) + Data.txt[126]);
+        Data.ui.SetUnderMessage(damage + Data.txt[126]);
 
         if (Data.sd.hp > 0)
             Data.sol.intensity = -0.9f;
