@@ -31,7 +31,7 @@ public class JobTests {
 			Assert.Equal(0u, Data.sd.move_num);
 			Assert.Contains("[tile 7,56  FIELD", s.Walk("right", "right"));
 			Assert.Equal(2u, Data.sd.move_num);
-			Assert.Equal(1, Data.GetFlag(7 + 56 * 64));
+			Assert.Equal(1, Data.GetFlag(7 + 56 * Data.MAP_X));
 			s.Walk("up");
 			Assert.Contains("[tile 7,56  FIELD", s.Do("show"));
 			Assert.True(Camera.main.transform.position.x > camera + 24);
@@ -121,7 +121,7 @@ public class JobTests {
 			s.Do("click Town");
 			Assert.Contains("Quest2Text: Strong battle quest done! Tap to claim.", s.Do("show"));
 			Assert.Contains("Message: Reward received!", s.Do("click Quest2"));
-			Assert.Equal(1, Data.sd.item[456]);
+			Assert.Equal(1, Data.sd.item[Data.i_DOT_GOLD]);
 			s.Do("click Close");
 			s.CatMedals(4);
 
@@ -245,7 +245,7 @@ public class JobTests {
 			s.Walk("down", "down", "down");
 
 			Assert.Contains("Message: Welcome to SelleVia!", s.Menu("New game+") + s.Do("wait 1"));
-			Assert.Equal(0, Data.GetFlag(6 + 52 * 64));
+			Assert.Equal(0, Data.GetFlag(6 + 52 * Data.MAP_X));
 			Assert.Equal(1, Data.sd.item[435]);
 			s.Taps(5);
 			s.Menu("Wipe all data");

@@ -40,7 +40,6 @@ namespace UnityEngine {
 		internal bool asset;
 		public string tag = "Untagged";
 		public Transform transform { get; private set; }
-		public GameObject gameObject { get { return this; } }
 
 		public GameObject(string name = "New Game Object") {
 			this.name = name;
@@ -104,7 +103,6 @@ namespace UnityEngine {
 		GameObject m_gameObject;
 		public GameObject gameObject { get { return m_gameObject; } internal set { m_gameObject = value; name = value.name; } }
 		public Transform transform { get { return m_gameObject.transform; } }
-		public string tag { get { return m_gameObject.tag; } }
 		public T GetComponent<T>() where T : class { return m_gameObject.GetComponent<T>(); }
 	}
 

@@ -36,7 +36,6 @@ namespace UnityEngine {
 
 		internal static void PressMouse(Vector3 pos) { mousePosition = pos; mouseDown = true; }
 		internal static void PressKey(KeyCode key) { down.Add(key); }
-		internal static void HoldKey(KeyCode key, bool hold) { if (hold) held.Add(key); else held.Remove(key); }
 		internal static void EndFrame() { mouseDown = false; down.Clear(); }
 		internal static void Reset() { mousePosition = Vector3.zero; mouseDown = false; held.Clear(); down.Clear(); }
 	}
@@ -84,7 +83,6 @@ namespace UnityEngine {
 	}
 
 	public class PlayerPrefsException : Exception {
-		public PlayerPrefsException(string message) : base(message) { }
 	}
 
 	public static class PlayerPrefs {
@@ -129,7 +127,7 @@ namespace UnityEngine {
 
 	// Resources/<path>.*: text, PNG sprites (sheets cut in 16 x 16 cells), WAV clips; prefabs the start registers
 	public static class Resources {
-		public const int CELL = 16;
+		const int CELL = 16;
 		internal static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 		static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 		static readonly Dictionary<string, object> cache = new Dictionary<string, object>();
